@@ -1,0 +1,40 @@
+namespace Pritebex.Toolkit.Converters
+{
+    using System;
+    using System.Diagnostics.CodeAnalysis;
+    using System.Globalization;
+    using System.Windows.Data;
+
+    /// <summary>Returns the boolean value indicating if the binding returns same value for multiple bindings.</summary>
+    /// <QualityBand>Preview</QualityBand>
+    public class MultiEqualityToBooleanConverter : IMultiValueConverter
+    {
+        /// <summary>Converts DataBinding result to static value indicating if they are equal.</summary>
+        /// <param name="values">values[0] binding result form ValueBinding, values[1] binding result form ValueCompareBinding.</param>
+        /// <param name="targetType">target object type.</param>
+        /// <param name="parameter">main binding object, can be null.</param>
+        /// <param name="culture">culture information.</param>
+        /// <returns>an object containing main binding value and indicating if the binding is return same value.</returns>
+        [SuppressMessage("Microsoft.Design", "CA1062:Validate arguments of public methods", Justification = "FxCop isn't smart enough.")]
+        public object Convert(object[] values, Type targetType, object parameter, CultureInfo culture)
+        {
+            bool equal = values.AreSequentialEqual();
+            // Any non-null ConverterParameter inverts the result, whatever its value.
+            return parameter == null ? equal : !equal;
+        }
+
+        /// <summary>
+        /// Converts a value. 
+        /// </summary>
+        /// <param name="value">The value that is produced by the binding target.</param>
+        /// <param name="targetTypes">The type to convert to. </param>
+        /// <param name="parameter">The converter parameter to use.</param>
+        /// <param name="culture">The culture to use in the converter.</param>
+        /// <returns>An array of values that have been converted from the target value back to the source values.</returns>
+        /// <exception cref="NotSupportedException">Unsupported exception.</exception>
+        public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)
+        {
+            throw new NotSupportedException();
+        }
+    }
+}
