@@ -34,6 +34,7 @@ namespace Wcct.WirelessConfiguration.Services
 
         void StopTest();
         void GetWifiInfo();
+        void GetIsCcxAdapter();
         /// <summary>
         /// Settable, unlike TroubleshootData.
         /// </summary>

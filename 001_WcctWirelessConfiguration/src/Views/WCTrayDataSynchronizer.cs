@@ -115,12 +115,11 @@ namespace Wcct.WirelessConfiguration.Views
             
         }
         /// <summary>
-        /// Removes the handler added in the constructor; the proxy is fetched directly here rather
-        /// than through the operation manager.
+        /// Removes the handler added in the constructor, from the proxy of the operation manager.
         /// </summary>
         public void Unload()
         {
-            ISynopsisProxy proxy = ServiceLocator.GetInstance<ISynopsisProxy>();
+            ISynopsisProxy proxy = ServiceLocator.GetInstance<ISynopsisOperationMgr>().Proxy;
 
             proxy.SynopsisInfo.PropertyChanged -= new PropertyChangedEventHandler(SynopsisInfo_PropertyChanged);
         }

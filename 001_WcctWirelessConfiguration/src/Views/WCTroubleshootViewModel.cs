@@ -8,7 +8,7 @@ using Pritebex.Toolkit;
 using Pritebex.Toolkit.Navigability;
 using Wcct.Infrastructure;
 using Wcct.WirelessConfiguration.Models;
-using Wcct.WirelessConfiguration.Models.Troubleshoot;
+using static Wcct.WirelessConfiguration.Models.Troubleshoot;
 using Wcct.WirelessConfiguration.Services;
 using Timer = System.Timers.Timer;
 
@@ -121,9 +121,8 @@ namespace Wcct.WirelessConfiguration.Views
 
         private bool CanStartTroubleShoot(object parameter)
         {
-            // Start is refused while the run state is TroubleShootingStop, and allowed in any
-            // other state.
-            if (_configProxy.TroubleshootData.TroubleshootingRun == TroubleShootingRunStaus.TroubleShootingStop)
+            // Start is refused while a run is going, and allowed in any other state.
+            if (_configProxy.TroubleshootData.TroubleshootingRun == TroubleShootingRunStaus.TroubleShootingRunning)
             {
                 return false;
             }
@@ -550,7 +549,7 @@ namespace Wcct.WirelessConfiguration.Views
             this._configProxy.IsCardPlugOutChanged += this.Proxy_IsCardPlugOutChanged;
 
             TroubleshootAdapterProfile = AdapterProfiles.FirstOrDefault();
-            this._configProxy.TroubleshootData.AdapterProfiles.CollectionChanged += this.AdapterProfiles_CollectionChanged;
+            ((INotifyCollectionChanged)this._configProxy.TroubleshootData.AdapterProfiles).CollectionChanged += this.AdapterProfiles_CollectionChanged;
 
             SelectAdapter = AdapterListData.FirstOrDefault();
             this._configProxy.TroubleshootData.AdapterListData.CollectionChanged += this.AdapterList_CollectionChanged;
@@ -576,7 +575,7 @@ namespace Wcct.WirelessConfiguration.Views
             }
             this._configProxy.IsAvailbleChanged -= Proxy_IsAvailbleChanged;
             this._configProxy.IsCardPlugOutChanged -= Proxy_IsCardPlugOutChanged;
-            this._configProxy.TroubleshootData.AdapterProfiles.CollectionChanged -= this.AdapterProfiles_CollectionChanged;
+            ((INotifyCollectionChanged)this._configProxy.TroubleshootData.AdapterProfiles).CollectionChanged -= this.AdapterProfiles_CollectionChanged;
             this._configProxy.TroubleshootData.AdapterListData.CollectionChanged -= this.AdapterList_CollectionChanged;
             this._configProxy.TroubleshootData.TroubleshootingData.CollectionChanged -= this.troubleshootingDataList_CollectionChanged;
         }

@@ -238,7 +238,7 @@ namespace Wcct.WirelessConfiguration.Views
         #region INavigationAware members
         /// <summary>
         /// Subscribes to availability changes, creates fresh timers, raises IsAvailble for the
-        /// view, then fetches both statuses once straight away.
+        /// view, then fetches both statuses and the Wi-Fi info once straight away.
         /// </summary>
         public void OnNavigatedTo(NavigationContext navigationContext)
         {
@@ -252,6 +252,7 @@ namespace Wcct.WirelessConfiguration.Views
 
             _configProxy.GetCurrentStatus();
             _configProxy.GetAdvancedStatus();
+            GetOrClearInfo();
         }
 
         /// <summary>
@@ -279,11 +280,13 @@ namespace Wcct.WirelessConfiguration.Views
         #endregion
 
         /// <summary>
-        /// Forwards the proxy's availability change to bindings on IsAvailble.
+        /// Forwards the proxy's availability change to bindings on IsAvailble, and fetches or
+        /// clears the Wi-Fi info to match.
         /// </summary>
         private void Proxy_IsAvailbleChanged(object sender, EventArgs e)
         {
             RaisePropertyChanged("IsAvailble");
+            GetOrClearInfo();
         }
     }
 }
