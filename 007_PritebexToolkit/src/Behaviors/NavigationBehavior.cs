@@ -197,5 +197,69 @@ namespace Pritebex.Toolkit.Behaviors
             }
         }
         #endregion NavigateWhenAvailable Property
+
+        #region RequestHandlerId Property
+        /// <summary>
+        /// The RequestHandlerId dependency property id.
+        /// </summary>
+        public static readonly DependencyProperty RequestHandlerIdProperty =
+            DependencyProperty.RegisterAttached("RequestHandlerId", typeof(String), typeof(NavigationBehavior), new PropertyMetadata(null, OnRequestHandlerIdChanged));
+
+        /// <summary>
+        /// Returns the value of the RequestHandlerId dependency property.
+        /// </summary>
+        /// <param name="obj"><see cref="DependencyObject"/> the dependency property is requested from.</param>
+        public static String GetRequestHandlerId(DependencyObject obj)
+        {
+            return (String)obj.GetValue(RequestHandlerIdProperty);
+        }
+
+        /// <summary>
+        /// Sets the value of the RequestHandlerId dependency property.
+        /// </summary>
+        /// <param name="obj"><see cref="DependencyObject"/> to set the dependency property to.</param>
+        /// <param name="value">The new dependency property value.</param>
+        public static void SetRequestHandlerId(DependencyObject obj, String value)
+        {
+            obj.SetValue(RequestHandlerIdProperty, value);
+        }
+
+        /// <summary>
+        /// Invoked when the value of the RequestHandlerId dependency property changed: registers the
+        /// element's request handler under the new id.
+        /// </summary>
+        /// <param name="obj"><see cref="DependencyObject"/> the dependency property is attached to.</param>
+        /// <param name="e">The event data.</param>
+        private static void OnRequestHandlerIdChanged(DependencyObject obj, DependencyPropertyChangedEventArgs e)
+        {
+            if (DesignerProperties.GetIsInDesignMode(obj)) {
+                return;
+            }
+            var element = obj as FrameworkElement;
+            if (element != null) {
+                var handler = element.GetOrCreateRequestHandler();
+                ContentAssistant.SetRequestHandler(element, handler);
+
+                var newId = (String)e.NewValue;
+                // While a view is being built, its handlers are collected for the view, which
+                // registers them when it is shown.
+                var viewCreationContext = ContentAssistant.GetInternalViewCreationContext();
+                if (viewCreationContext != null) {
+                    if (newId != null) {
+                        viewCreationContext[newId] = handler;
+                    }
+                    return;
+                }
+
+                var connector = ServiceLocator.GetInstance<INavigationService>();
+                if (e.OldValue != null) {
+                    connector.RemoveRequestHandler((String)e.OldValue);
+                }
+                if (newId != null) {
+                    connector.AddRequestHandler(newId, handler);
+                }
+            }
+        }
+        #endregion RequestHandlerId Property
     }
 }

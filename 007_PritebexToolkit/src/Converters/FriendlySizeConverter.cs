@@ -67,8 +67,8 @@ namespace Pritebex.Toolkit.Converters
             }
             if (numValue < 1048576)
             {
-                // Adding 512 rounds to the nearest KB before the N0 format: 1536 gives 2 KB.
-                return string.Format("{0}{1:N0} KB{2}", Prefix, ((numValue + 512) / 1024), Suffix);
+                // The N0 format rounds to the nearest KB: 1536 gives 2 KB.
+                return string.Format("{0}{1:N0} KB{2}", Prefix, (numValue / 1024), Suffix);
             }
             if (numValue < 1073741824)
             {

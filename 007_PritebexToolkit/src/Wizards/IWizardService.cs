@@ -8,5 +8,10 @@ namespace Pritebex.Toolkit.Wizards {
         void GoTo(string id, object state);
         void GoTo(string id);
         string CurrentPageId { get; }
+
+        /// <summary>
+        /// Brings the wizard window, if shown, to the front.
+        /// </summary>
+        void Activate();
     }
 }

@@ -4,6 +4,7 @@ using System.Collections.ObjectModel;
 using System.ComponentModel;
 using System.Windows;
 using System.Windows.Threading;
+using Pritebex.Toolkit.Controls;
 using Pritebex.Toolkit.Extensibility;
 
 namespace Pritebex.Toolkit.Wizards
@@ -72,10 +73,10 @@ namespace Pritebex.Toolkit.Wizards
             var wizardContext = new WizardContext(id, state);
             // The result is ignored here: if the current page refuses to leave, its content stays
             // and the new page still replaces it.
-            ExitCurrentWizardPage(wizardContext);
+            ExitCurrentWizardPage(wizardContext, WizardExitMethod.WizardTo);
             if (!string.IsNullOrEmpty(id))
             {
-                EnterNewWizardPage(wizardContext);
+                EnterNewWizardPage(wizardContext, WizardEnterMethod.WizardTo);
             }
 
             VerifyWizardWindow();
@@ -93,7 +94,7 @@ namespace Pritebex.Toolkit.Wizards
         public void GoTo(string id, object state)
         {
             var wizardContext = new WizardContext(id, state);
-            var res = ExitCurrentWizardPage(wizardContext);
+            var res = ExitCurrentWizardPage(wizardContext, WizardExitMethod.GoTo);
             if ((res ?? false))
             {
                 ClearWizardJournal();
@@ -102,7 +103,7 @@ namespace Pritebex.Toolkit.Wizards
 
             if (!string.IsNullOrEmpty(id))
             {
-                EnterNewWizardPage(wizardContext);
+                EnterNewWizardPage(wizardContext, WizardEnterMethod.GoTo);
             }
 
             VerifyWizardWindow();
@@ -111,6 +112,21 @@ namespace Pritebex.Toolkit.Wizards
         public void GoTo(string id)
         {
             GoTo(id, null);
+        }
+
+        /// <summary>
+        /// Brings the wizard window, if shown, to the front, restoring it when minimized.
+        /// </summary>
+        public void Activate()
+        {
+            if (_wizardWindow != null)
+            {
+                if (_wizardWindow.WindowState == WindowState.Minimized)
+                {
+                    _wizardWindow.WindowState = WindowState.Normal;
+                }
+                _wizardWindow.ForceActivate();
+            }
         }
 
         public WizardContext CurrentWizardContext
@@ -134,7 +150,7 @@ namespace Pritebex.Toolkit.Wizards
         /// Returns null with no page shown, false when the page's view model vetoes leaving, and
         /// true after removing the page from the window.
         /// </summary>
-        private bool? ExitCurrentWizardPage(WizardContext wizardContext)
+        private bool? ExitCurrentWizardPage(WizardContext wizardContext, WizardExitMethod exitMethod)
         {
             if (_wizardJournal.Count == 0)
             {
@@ -151,21 +167,27 @@ namespace Pritebex.Toolkit.Wizards
                 return false;
             }
 
+            var wizard = page.DataContext as IWizard;
+            if (wizard != null && !wizard.OnWizardExiting(this, exitMethod))
+            {
+                return false;
+            }
+
             _wizardWindow.Content = null;
 
             return true;
         }
 
-        private void EnterNewWizardPage(WizardContext wizardContext)
+        private void EnterNewWizardPage(WizardContext wizardContext, WizardEnterMethod enterMethod)
         {
             // The page is loaded before the push, so an unknown id throws without touching the
             // journal.
             var page = LoadWizardPage(wizardContext.PageId);
             AddWizardJournalEntry(wizardContext);
-            ShowWizardPage(page, wizardContext);
+            ShowWizardPage(page, wizardContext, enterMethod);
         }
 
-        private void ShowWizardPage(FrameworkElement page, WizardContext wizardContext)
+        private void ShowWizardPage(FrameworkElement page, WizardContext wizardContext, WizardEnterMethod enterMethod)
         {
             var window = GetWizardWindow();
 
@@ -175,6 +197,12 @@ namespace Pritebex.Toolkit.Wizards
             if (wizardAware != null)
             {
                 wizardAware.OnWizardTo(wizardContext);
+            }
+
+            var wizard = page.DataContext as IWizard;
+            if (wizard != null)
+            {
+                wizard.OnWizardEnter(this, enterMethod, wizardContext.State);
             }
 
             window.Content = page;
@@ -203,13 +231,13 @@ namespace Pritebex.Toolkit.Wizards
         private void WizardGoBack(object parameter)
         {
             // Back passes a null context to the page being left.
-            var res = ExitCurrentWizardPage(null);
+            var res = ExitCurrentWizardPage(null, WizardExitMethod.GoBack);
             if ((res ?? false))
             {
                 // The first pop drops the current page; the second takes the previous one, which
                 // EnterNewWizardPage pushes again.
                 PopupWizardJournalEntry();
-                EnterNewWizardPage(PopupWizardJournalEntry());
+                EnterNewWizardPage(PopupWizardJournalEntry(), WizardEnterMethod.GoBack);
             }
         }
 
@@ -299,7 +327,7 @@ namespace Pritebex.Toolkit.Wizards
         /// </summary>
         private void WizardWindow_Closing(object sender, CancelEventArgs e)
         {
-            var res = ExitCurrentWizardPage(null);
+            var res = ExitCurrentWizardPage(null, WizardExitMethod.Close);
             if ((res ?? false))
             {
                 ClearWizardJournal();
@@ -331,6 +359,14 @@ namespace Pritebex.Toolkit.Wizards
 
         private static WizardPageMetadata CreateWizardPageMetadata(Type viewType)
         {
+            // A view model registered with WizardRegistrationAttribute names its view.
+            var registrations = viewType.GetCustomAttributes(typeof(WizardRegistrationAttribute), false);
+            if (registrations.Length > 0)
+            {
+                var registration = (WizardRegistrationAttribute)registrations[0];
+                return new WizardPageMetadata(registration.Id, registration.ViewType, viewType, registration.CacheMode);
+            }
+
             // Throws when the page type lacks WizardPageDefinitionAttribute.
             var attribute = (IWizardPageDefinition)viewType.GetCustomAttributes(typeof(WizardPageDefinitionAttribute), false)[0];
             return new WizardPageMetadata(attribute.Id, viewType, attribute.ViewModelType, attribute.CacheMode);

@@ -8,7 +8,7 @@ namespace Pritebex.Toolkit
     /// Holds delegates through WeakDelegateReference so subscriptions do not keep their targets
     /// alive; dead entries are pruned whenever the list is walked.
     /// </summary>
-    internal class WeakDelegateManager
+    public class WeakDelegateManager
     {
         private readonly List<WeakDelegateReference> _subscriptions = new List<WeakDelegateReference>();
 
