@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Reflection;
 using Pritebex.Toolkit.Navigability;
 using Xunit;
 
@@ -31,6 +32,18 @@ namespace Wcct.Tests.Toolkit
                     navigationCallback(new NavigationResult(context, true));
                 }
             }
+        }
+
+        private sealed class Entry : IRequestNavigationJournalEntry
+        {
+            public Uri Uri { get; set; }
+        }
+
+        // Record is internal; Mono cannot grant friend access to an assembly whose attributes
+        // name PresentationFramework (ThemeInfo), so it is reached by reflection.
+        private static void Record(IRequestNavigationJournal journal, string uri)
+        {
+            typeof(RequestNavigationJournal).GetMethod("Record", BindingFlags.Instance | BindingFlags.NonPublic).Invoke(journal, new object[] { new Uri(uri) });
         }
 
         private static NavigationResult Navigate(NavigationService service, string uri)
@@ -79,15 +92,15 @@ namespace Wcct.Tests.Toolkit
         public void JournalReplaysTheEntryAsATransactionAndDropsTheEntriesAfterANewOne()
         {
             var handler = new FakeHandler();
-            var journal = (RequestNavigationJournal)handler.Journal;
-            journal.Record(new Uri("toolkit://Detail/View/A"));
-            journal.Record(new Uri("toolkit://Detail/View/B"));
+            var journal = handler.Journal;
+            Record(journal, "toolkit://Detail/View/A");
+            Record(journal, "toolkit://Detail/View/B");
 
             journal.GoBack();
-            journal.Record(new Uri("toolkit://Detail/View/C"));
+            Record(journal, "toolkit://Detail/View/C");
 
             NavigationContext replayed = Assert.Single(handler.Processed);
-            Assert.IsAssignableFrom<ITransactionProperty>(replayed);
+            Assert.Contains(replayed.GetType().GetInterfaces(), i => i.Name == "ITransactionProperty");
             Assert.Equal("A", replayed.Pattern["View"]);
             Assert.False(journal.CanGoForward);
             Assert.Equal(new Uri("toolkit://Detail/View/C"), journal.CurrentEntry.Uri);
@@ -98,17 +111,11 @@ namespace Wcct.Tests.Toolkit
         [Fact]
         public void ContextEqualsJournalEntryIgnoringCase()
         {
-            var handler = new FakeHandler();
-            var journal = (RequestNavigationJournal)handler.Journal;
             var context = new NavigationContext("toolkit://Detail/View/A");
 
-            journal.Record(new Uri("toolkit://detail/View/A"));
-            bool same = NavigationContextExtensions.AreNavigationEqual(context, journal.CurrentEntry);
-            journal.Record(new Uri("toolkit://Detail/View/B"));
-            bool other = NavigationContextExtensions.AreNavigationEqual(context, journal.CurrentEntry);
-
-            Assert.True(same);
-            Assert.False(other);
+            Assert.True(NavigationContextExtensions.AreNavigationEqual(context, new Entry { Uri = new Uri("toolkit://detail/View/A") }));
+            Assert.False(NavigationContextExtensions.AreNavigationEqual(context, new Entry { Uri = new Uri("toolkit://Detail/View/B") }));
+            Assert.False(NavigationContextExtensions.AreNavigationEqual(context, null));
         }
     }
 }
