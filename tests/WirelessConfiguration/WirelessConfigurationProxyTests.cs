@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Linq;
 using Pritebex.Remoting;
 using Wcct.WirelessConfiguration.Models;
@@ -53,14 +54,14 @@ namespace Wcct.Tests.WirelessConfiguration
         [Fact]
         public void ProfilesReplyReplacesTheList()
         {
-            var actions = new List<System.Collections.Specialized.NotifyCollectionChangedAction>();
-            ((System.Collections.Specialized.INotifyCollectionChanged)_proxy.TroubleshootData.AdapterProfiles).CollectionChanged += (o, e) => actions.Add(e.Action);
-
             _proxy.Feed("GET_ADAPTER_PROFILES", new[] { new AdapterProfile { Name = "Home" }, new AdapterProfile { Name = "Work" } });
+            var actions = new List<NotifyCollectionChangedAction>();
+            ((INotifyCollectionChanged)_proxy.TroubleshootData.AdapterProfiles).CollectionChanged += (o, e) => actions.Add(e.Action);
+
             _proxy.Feed("GET_ADAPTER_PROFILES", new[] { new AdapterProfile { Name = "Cafe", IsCcxSupported = true } });
 
             Assert.Equal("Cafe", _proxy.TroubleshootData.AdapterProfiles.Single().Name);
-            Assert.Equal(System.Collections.Specialized.NotifyCollectionChangedAction.Reset, actions[2]);
+            Assert.Equal("Reset Add", string.Join(" ", actions));
         }
 
         [Fact]
