@@ -29,7 +29,7 @@ namespace Pritebex.DCWiFiDisplay
       enum LPCMModesBitMaps
       {
         LPCMModesSupport2ChannelLPCMAudio = 0x01,
-		LPCMModesSupportOtherAudioFormat = 0x01
+		LPCMModesSupportOtherAudioFormat = 0x02
       };
 
       enum ACCModesBitMaps

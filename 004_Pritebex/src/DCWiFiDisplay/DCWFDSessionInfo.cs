@@ -26,7 +26,8 @@ namespace Pritebex.DCWiFiDisplay {
 			}
 			this.descriptorSet.Clear ();
 
-			if(null == displayIEs || displayIEs.Length < start+1)
+			int end = start + len;
+			if(null == displayIEs || end < start+1)
 				return false;
 
 			// Each descriptor gets its own length byte, so a descriptor of a different size can
@@ -34,14 +35,14 @@ namespace Pritebex.DCWiFiDisplay {
 			iter = displayIEs[start++];		// Inorder to include every Desciptors (of each device) sub-elemnt Length for future's changes
 
 			DCWFDDeviceInfoDescriptor descriptor = null;
-			// A descriptor is parsed only while its full length fits in the array; the next length
-			// byte is read only if one byte is left after it.
-			while((start+iter) <= displayIEs.Length)
+			// A descriptor is parsed only while its full length fits in this sub-element; the next
+			// length byte is read only if one byte is left after it.
+			while((start+iter) <= end)
 			{
 				descriptor = new DCWFDDeviceInfoDescriptor(displayIEs, start,iter);
 				this.descriptorSet.Add(descriptor);
 
-				if((start+iter+1)<= displayIEs.Length)
+				if((start+iter+1)<= end)
 				{
 					start += iter;
 					iter = displayIEs[start++];

@@ -1,0 +1,17 @@
+using System;
+using System.Net;
+
+namespace Pritebex.DCWlan
+{
+	[Serializable]
+	public class DCDhcpConfig
+	{
+		public bool autoIPAddress;
+		public bool enabled;
+		public IPAddress gateway;
+		public IPAddress mask;
+		public IPAddress subnet;
+		public uint leaseTime;
+		public DCIPRange range;
+	}
+}

@@ -1,0 +1,23 @@
+using System;
+
+namespace Pritebex.DCWlan
+{
+	[Serializable]
+	public class DCP2PConfig
+	{
+		public string devName;
+		public string manufacturer;
+		public string model;
+		public string modelNum;
+		public string SerialNum;
+		public string ssidPostfix;
+		public bool enabled;
+		public int go_intent;
+		public int listen_channel;
+		public int listen_class;
+		public int op_channel;
+		public int op_class;
+		public int wps_method;
+		public DCDeviceType type;
+	}
+}
