@@ -216,11 +216,11 @@ namespace DCWpaSupplicantLib
                 }
                 _disposed = true;
                 ClearPending();
+                s_medium.Remove(this);
                 if (_group != null)
                 {
                     Leave(calls);
                 }
-                s_medium.Remove(this);
                 var address = DeviceAddress;
                 foreach (var other in s_medium)
                 {
