@@ -1,6 +1,11 @@
 using System;
+using System.Collections;
 using System.Collections.ObjectModel;
+using System.IO;
+using System.Linq;
 using System.Reflection;
+using System.Resources;
+using System.Text;
 using Pritebex.Toolkit;
 using Wcct.WirelessConfiguration.Models;
 using Wcct.WirelessConfiguration.Services;
@@ -62,6 +67,26 @@ namespace Wcct.Tests.WirelessConfiguration
 
             Assert.Equal(new DateTime(2012, 5, 17).ToShortDateString(), shown);
             Assert.Equal(shown, diagnostics.DriverDate);
+        }
+    
+        /// <summary>The shell's loader reads Localization/WirelessConfiguration.xaml from this assembly's resources.</summary>
+        [Fact]
+        public void StringsDictionaryIsWhereTheLoaderLooksAndHoldsEveryKey()
+        {
+            var assembly = typeof(WirelessConfigurationProxy).Assembly;
+            using (var reader = new ResourceReader(assembly.GetManifestResourceStream("Wcct.WirelessConfiguration.g.resources")))
+            {
+                var entry = reader.Cast<DictionaryEntry>().Single(e => (string)e.Key == "localization/wirelessconfiguration.baml");
+                var baml = new MemoryStream();
+                ((Stream)entry.Value).CopyTo(baml);
+                string text = Encoding.UTF8.GetString(baml.ToArray());
+
+                foreach (string key in new[] { "WCNavigationItemLabel", "WCMainUnKownSate", "WCTrayInfoRadioOff", "WCTroubleCartInsertCaption",
+                    "WCTroubleCartInsertGo", "WCTroubleCartInsertLost", "WCTroubleCurrentRadioStatusRadioOn", "WCTroubleShootingSaveFileFilter" })
+                {
+                    Assert.Contains(key, text);
+                }
+            }
         }
     }
 }
