@@ -14,6 +14,12 @@ namespace Pritebex.Net
 
         private event EventHandler _isConnectedChanged;
 
+        public event EventHandler IsConnectedChanged
+        {
+            add { _isConnectedChanged += value; }
+            remove { _isConnectedChanged -= value; }
+        }
+
         public LanConnectivityObserver()
         {
         }
@@ -22,6 +28,7 @@ namespace Pritebex.Net
         {
             // Runs on the worker thread, so the first value is set before construction returns.
             UpdateIsConnected();
+            NetworkEventsSink.Advise(_networkListManager, new NetworkEventsSink(null, null, OnNetworkManagerNetworkConnectivityChanged));
         }
 
         /// <summary>

@@ -71,6 +71,18 @@ namespace Pritebex.Net
             }
         }
 
+        public event EventHandler IsConnectedToInternetChanged
+        {
+            add { _isConnectedToInternetChanged += value; }
+            remove { _isConnectedToInternetChanged -= value; }
+        }
+
+        public event EventHandler ConnectivityChanged
+        {
+            add { _connectivityChanged += value; }
+            remove { _connectivityChanged -= value; }
+        }
+
         private void RaiseIsConnectedToInternetChanged()
         {
             EventHandler handler = _isConnectedToInternetChanged;
@@ -89,6 +101,7 @@ namespace Pritebex.Net
             _networkListManagerContext = SynchronizationContext.Current;
 
             _networkListManager = new NetworkListManagerClass();
+            NetworkEventsSink.Advise(_networkListManager, new NetworkEventsSink(OnNetworkManagerNetworkAdded, OnNetworkManagerNetworkDeleted, (id, c) => { OnNetworkManagerNetworkConnectivityChanged(id, c); OnNetworkManagerNetworkConnectivityChanged2(id, c); }));
 
             UpdateConnectivity();
             UpdateIsConnectedToInternet();

@@ -1,3 +1,4 @@
+using System;
 using Pritebex.Toolkit;
 using Pritebex.Toolkit.Win32;
 using Pritebex.Toolkit.Logging;
@@ -14,5 +15,18 @@ namespace Pritebex.Net
     {
         Add,
         Remove
+    }
+
+    public sealed class WlanAdpaterChangedEventArgs : EventArgs
+    {
+        public WlanAdpaterChangedEventArgs(AdpaterChangedAction action, Guid adapterId)
+        {
+            Action = action;
+            AdapterId = adapterId;
+        }
+
+        public AdpaterChangedAction Action { get; private set; }
+
+        public Guid AdapterId { get; private set; }
     }
 }

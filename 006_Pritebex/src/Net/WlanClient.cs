@@ -524,9 +524,10 @@ namespace Pritebex.Net
             {
                 try
                 {
-                    // One byte is taken off the length to drop the terminator. For example, a
-                    // 9-byte buffer yields an 8-character key.
-                    string securityKey = Marshal.PtrToStringAnsi(keyData, keyDataSize-1);
+                    // Only a passphrase carries a terminator, and that byte is taken off the length.
+                    // For example, a 9-byte passphrase yields an 8-character key; a binary key is
+                    // read whole.
+                    string securityKey = Marshal.PtrToStringAnsi(keyData, isPassPhrase ? keyDataSize - 1 : keyDataSize);
                     return new WlanHostedNetworkSecondaryKey(securityKey, isPassPhrase, isPersistent);
                 }
                 finally

@@ -57,6 +57,14 @@ namespace Pritebex.Net
     }
 
     /// <summary>
+    /// Notification codes compared with the int code of a notification, so they are constants.
+    /// </summary>
+    internal static class WlanNotificationCode
+    {
+        public const int MsmRadioStateChange = (int)WlanNotificationMsm.RadioStateChange;
+    }
+
+    /// <summary>
     /// EventInvalid and End share the value 3.
     /// </summary>
     public enum OnexNotificationType
