@@ -1,4 +1,5 @@
 using Pritebex.DCWlan;
+using Pritebex.Remoting;
 using Pritebex.Toolkit;
 
 namespace DirectConnect
@@ -35,7 +36,10 @@ namespace DirectConnect
 
                 var connectResult = new DCP2PConnectResult(target, DCP2PConnectResultState.Failed);
                 dc.FireWizardEvent<DCWizardConnectCompletedEvent>(connectResult);
-                TryPerformDisconnect(dc);
+                if (TryPerformDisconnect(dc) == false)
+                {
+                    dc.GoTo(DCState.P2PEnabled);
+                }
             }
             else if (state == DCState.P2PInviting)
             {
@@ -45,7 +49,10 @@ namespace DirectConnect
 
                 var connectResult = new DCP2PConnectResult(target, DCP2PConnectResultState.Failed);
                 dc.FireWizardEvent<DCWizardConnectCompletedEvent>(connectResult);
-                TryPerformDisconnect(dc);
+                if (TryPerformDisconnect(dc) == false)
+                {
+                    dc.GoTo(DCState.P2PEnabled);
+                }
             }
             else
             {

@@ -68,27 +68,27 @@ namespace DirectConnect
 
         public static void Warn(string format, params object[] args)
         {
-            Log(Category.Warning, format, args);
+            Log(Category.Warn, format, args);
         }
 
         public static void Warn(string message)
         {
-            Log(Category.Warning, message);
+            Log(Category.Warn, message);
         }
 
         public static void Warn(string format, object arg0)
         {
-            Log(Category.Warning, format, arg0);
+            Log(Category.Warn, format, arg0);
         }
 
         public static void Warn(string format, object arg0, object arg1)
         {
-            Log(Category.Warning, format, arg0, arg1);
+            Log(Category.Warn, format, arg0, arg1);
         }
 
         public static void Warn(string format, object arg0, object arg1, object arg2)
         {
-            Log(Category.Warning, format, arg0, arg1, arg2);
+            Log(Category.Warn, format, arg0, arg1, arg2);
         }
 
         /// <summary>

@@ -1,4 +1,5 @@
 using System;
+using Pritebex.Toolkit.Extensibility;
 
 namespace DirectConnect
 {

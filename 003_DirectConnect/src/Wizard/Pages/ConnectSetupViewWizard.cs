@@ -1,4 +1,5 @@
 using Pritebex.Toolkit;
+using Pritebex.Toolkit.Wizards;
 using Pritebex.DCWlan;
 
 namespace DirectConnect.Wizard.Pages
@@ -24,6 +25,23 @@ namespace DirectConnect.Wizard.Pages
                     RaisePropertyChanged("RemoteDevice");
                     QuickConnectCommand.RaiseCanExecuteChanged();
                     ConnectUsingRandomPinCommand.RaiseCanExecuteChanged();
+                }
+            }
+        }
+
+        private string _pin;
+        /// <summary>
+        /// The PIN of the last connect by random PIN; the peer has to enter it.
+        /// </summary>
+        public string Pin
+        {
+            get { return _pin; }
+            private set
+            {
+                if (_pin != value)
+                {
+                    _pin = value;
+                    RaisePropertyChanged("Pin");
                 }
             }
         }
@@ -67,7 +85,7 @@ namespace DirectConnect.Wizard.Pages
         private void ConnectUsingRandomPin(object parameter)
         {
             var dcContext = ServiceLocator.GetInstance<IDCContext>();
-            dcContext.ConnectUsingRandomPin(RemoteDevice);
+            Pin = dcContext.ConnectUsingRandomPin(RemoteDevice);
         }
 
         private bool CanConnectUsingRandomPin(object parameter)

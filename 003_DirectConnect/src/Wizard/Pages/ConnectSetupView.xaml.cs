@@ -1,0 +1,12 @@
+using System.Windows.Controls;
+
+namespace DirectConnect.Wizard.Pages
+{
+    public partial class ConnectSetupView : UserControl
+    {
+        public ConnectSetupView()
+        {
+            InitializeComponent();
+        }
+    }
+}
