@@ -24,6 +24,7 @@ namespace Wcct.Tests.DirectConnect
         private readonly SynchronizationContext _previous = SynchronizationContext.Current;
         private readonly QueueSynchronizationContext _queue = new QueueSynchronizationContext();
         private readonly List<DCContext> _contexts = new List<DCContext>();
+        private readonly bool _loggerRegistered;
 
         public readonly RecordingWizardService Wizard = new RecordingWizardService();
         public readonly RecordingMainClosable MainClosable = new RecordingMainClosable();
@@ -31,10 +32,11 @@ namespace Wcct.Tests.DirectConnect
         public DCTestbed()
         {
             ServiceKit.Configure();
-            // Logging reads the logger once, so it is registered before anything logs.
+            // DirectConnect's Logging reads the logger once, so it is registered before anything logs.
             if (ServiceLocator.GetInstance<ILogger>(null) == null)
             {
                 ServiceKit.Register<ILogger>(Logger);
+                _loggerRegistered = true;
             }
             ServiceKit.Register<IWizardService>(Wizard);
             ServiceKit.Register<IMainClosable>(MainClosable);
@@ -101,6 +103,10 @@ namespace Wcct.Tests.DirectConnect
             ServiceKit.TryPopInstance<IWizardService>();
             ServiceKit.TryPopInstance<IMainClosable>();
             ServiceKit.TryPopInstance<IDCContext>();
+            if (_loggerRegistered)
+            {
+                ServiceKit.TryPopInstance<ILogger>();
+            }
             SynchronizationContext.SetSynchronizationContext(_previous);
         }
 
