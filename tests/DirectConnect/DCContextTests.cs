@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using DCWpaSupplicantLib;
@@ -80,7 +81,7 @@ namespace Wcct.Tests.DirectConnect
             {
                 var a = bed.CreateContext("silent-a", 7);
                 bed.CreateContext("silent-b", 3);
-                a.Supplicant.FormationTimeout = 300;
+                a.Supplicant.FormationTimeout = TimeSpan.FromMilliseconds(300);
                 var peerB = bed.Find(a, "silent-b");
 
                 a.QuickConnect(peerB);
