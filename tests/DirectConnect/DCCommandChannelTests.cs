@@ -45,7 +45,7 @@ namespace Wcct.Tests.DirectConnect
             }
         }
 
-        public void OnReceiveIpcData(IntPtr data, uint dataSize)
+        void IPodIpcObserver.OnReceiveIpcData(IntPtr data, uint dataSize)
         {
             var bytes = new byte[dataSize];
             Marshal.Copy(data, bytes, 0, (int)dataSize);

@@ -112,7 +112,7 @@ namespace Wcct.Tests.DirectConnect
                 bed.Pump(() => a.State == DCState.P2PEnabled && b.State == DCState.P2PEnabled,
                     () => { if (statesOfA.LastOrDefault() != a.State) statesOfA.Add(a.State); });
 
-                Assert.Equal(new[] { DCState.P2PHosted, DCState.P2PEnabled }, statesOfA.Where(s => s != DCState.P2PHostedScanning));
+                Assert.Equal(new[] { DCState.P2PHosted, DCState.P2PEnabled }, statesOfA.Where(s => s != DCState.P2PHostedScanning).ToArray());
             }
         }
     }
