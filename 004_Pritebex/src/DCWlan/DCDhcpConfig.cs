@@ -3,7 +3,6 @@ using System.Net;
 
 namespace Pritebex.DCWlan
 {
-	[Serializable]
 	public class DCDhcpConfig
 	{
 		public bool autoIPAddress;

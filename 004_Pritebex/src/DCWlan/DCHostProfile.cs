@@ -5,7 +5,6 @@ namespace Pritebex.DCWlan
 	/// <summary>
 	/// The settings this device uses when it hosts a group.
 	/// </summary>
-	[Serializable]
 	public class DCHostProfile
 	{
 		public DCP2PConfig p2pSettings;

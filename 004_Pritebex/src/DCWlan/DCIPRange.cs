@@ -5,7 +5,6 @@ namespace Pritebex.DCWlan
 	/// <summary>
 	/// The last byte of the first and the last address the DHCP server hands out.
 	/// </summary>
-	[Serializable]
 	public struct DCIPRange
 	{
 		public byte from;

@@ -2,7 +2,6 @@ using System;
 
 namespace Pritebex.DCWlan
 {
-	[Serializable]
 	public class DCP2PConfig
 	{
 		public string devName;
