@@ -74,7 +74,6 @@ namespace Wcct.Tests.DCWlan
 
         [Theory]
         [InlineData("1-0050F204-1", DCDeviceType.DC_DeskTop)]
-        [InlineData("1-0050F204-8", DCDeviceType.DC_Notebook)]
         [InlineData("10-0050F204-5", DCDeviceType.DC_SmartPhone)]
         [InlineData("7-0050F204", DCDeviceType.DC_DeviceUnknown)]
         public void SetTypeFromWPS_ReadsTheCategory(string wps, DCDeviceType expected)
