@@ -108,6 +108,7 @@ static DWORD keyLength;
 static BOOL keyIsPassPhrase;
 static BOOL keyIsPersistent;
 static uint8_t bssid[6];
+static int seeded;
 static PEER_STATE peers[MAX_PEERS];
 static DWORD peerCount;
 
@@ -467,6 +468,11 @@ static DWORD start(void *handle, int *failReason, int tie)
         setReason(failReason, REASON_SUCCESS);
         return ERROR_SUCCESS;
     }
+    if (!seeded)
+    {
+        srand((unsigned)time(NULL));
+        seeded = 1;
+    }
     /* A locally administered unicast address, as a virtual adapter has. */
     bssid[0] = 0x02;
     for (i = 1; i < 6; i++)
@@ -547,7 +553,6 @@ void StubWlan_Reset(void)
     memset(bssid, 0, sizeof(bssid));
     memset(peers, 0, sizeof(peers));
     peerCount = 0;
-    srand((unsigned)time(NULL));
     pthread_mutex_unlock(&lock);
 }
 
