@@ -13,9 +13,6 @@ namespace Pritebex.Toolkit.Navigability
         public NavigationInvalidHandlerException(string handlerId)
             : base(string.Format(CultureInfo.CurrentCulture, "No valid request handler with id '{0}'.", handlerId))
         {
-            HandlerId = handlerId;
         }
-
-        public string HandlerId { get; private set; }
     }
 }
