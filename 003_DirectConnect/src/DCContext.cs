@@ -26,11 +26,6 @@ namespace DirectConnect
 
         public DCContext(DCWpaSupplicant supplicant)
         {
-            if (supplicant == null)
-            {
-                throw new ArgumentNullException("supplicant");
-            }
-
             _supplicant = supplicant;
             _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
 
@@ -58,17 +53,11 @@ namespace DirectConnect
             _states.Push(new KeyValuePair<DCState, object>(state, context));
         }
 
-        /// <summary>
-        /// A state that is not on the stack leaves it as it is.
-        /// </summary>
         public void GoBack(DCState state)
         {
-            if (_states.Any(s => s.Key == state))
+            while (_states.Peek().Key != state)
             {
-                while (_states.Peek().Key != state)
-                {
-                    _states.Pop();
-                }
+                _states.Pop();
             }
         }
 
@@ -163,11 +152,6 @@ namespace DirectConnect
         /// </summary>
         private void Connect(DCP2PDevice device, p2p_wps_method method, string pin)
         {
-            if (device == null)
-            {
-                throw new ArgumentNullException("device");
-            }
-
             var join = device.isNetworkHost;
             var connectingContext = new DCP2PConnectingContext(device) { Pin = pin };
             GoTo(join ? DCState.P2PJoining : DCState.P2PConnecting, connectingContext);
@@ -179,11 +163,7 @@ namespace DirectConnect
         /// </summary>
         private static string CreateRandomPin()
         {
-            int pin;
-            lock (_random)
-            {
-                pin = _random.Next(10000000);
-            }
+            var pin = _random.Next(10000000);
 
             var accum = 0;
             for (var value = pin; value > 0; value /= 100)

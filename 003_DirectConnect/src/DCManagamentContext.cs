@@ -1,4 +1,3 @@
-using System;
 using Pritebex.Toolkit.Wizards;
 
 namespace DirectConnect
@@ -7,15 +6,6 @@ namespace DirectConnect
     {
         public DCManagamentContext(IDCContext dcContext, IWizardService wizardService)
         {
-            if (dcContext == null)
-            {
-                throw new ArgumentNullException("dcContext");
-            }
-            if (wizardService == null)
-            {
-                throw new ArgumentNullException("wizardService");
-            }
-
             this.DCContext = dcContext;
             this.WizardService = wizardService;
         }

@@ -15,11 +15,6 @@ namespace DirectConnect
 
         public DCP2PConnectedContext(IDCContext dc, string vInterface)
         {
-            if (dc == null)
-            {
-                throw new ArgumentNullException("dc");
-            }
-
             _dc = dc;
             _vInterface = vInterface;
             _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
