@@ -11,7 +11,7 @@ namespace Wcct.NetworkManagement.Views
         public NWDetailView()
         {
             InitializeComponent();
-            // Each view builds its own view model, which starts its own refresh timer.
+            // Each view builds its own view model, which starts its own refresh timer when navigated to.
             model = new NWDetailViewModel();
             this.DataContext = model;
         }

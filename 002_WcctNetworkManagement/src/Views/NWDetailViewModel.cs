@@ -34,9 +34,6 @@ namespace Wcct.NetworkManagement.Views
 
             _networkMgrProxy = ServiceLocator.GetInstance<INetworkMgrProxy>();
 
-            // The timer starts enabled at once; it is stopped and disposed only in
-            // OnNavigatedFrom.
-            timerFresh = NetWorkTools.CreateTimter(SynchronizationContext, 10000, OnTimerRefreshPostFunc, true);
             if (_networkMgrProxy.IsAvailable)
                 _networkMgrProxy.Refresh();
            
@@ -115,6 +112,9 @@ namespace Wcct.NetworkManagement.Views
             // Subscribes on each navigation in; OnNavigatedFrom removes the handler so the proxy
             // does not keep this model alive.
             _networkMgrProxy.IsAvailbleChanged += new EventHandler(Proxy_IsAvailbleChanged);
+            // The timer starts enabled on each navigation in; it is stopped and disposed only in
+            // OnNavigatedFrom.
+            timerFresh = NetWorkTools.CreateTimter(SynchronizationContext, 10000, OnTimerRefreshPostFunc, true);
         }
 
         public void OnNavigatedFrom(NavigationContext navigationContext)
