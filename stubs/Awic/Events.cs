@@ -1,0 +1,50 @@
+// Stand-in for the vendor's helper processes (see Program.cs): the events the Wcct program's
+// proxies handle, with the ids they register.
+namespace Awic
+{
+    using Pritebex.Remoting;
+
+    // Port 7002, AWiC.
+    [MarkupEvent("GET_RADIO_STATUS")]
+    internal sealed class GetRadioStatusEvent : MarkupEventBase<RadioStatus> { }
+
+    [MarkupEvent("GET_CONN_STATUS")]
+    internal sealed class GetConnStatusEvent : MarkupEventBase<ConnectStatus> { }
+
+    [MarkupEvent("GET_WIFI_CONNECTION")]
+    internal sealed class GetWifiConnectionEvent : MarkupEventBase<WifiNetwork> { }
+
+    [MarkupEvent("GET_DISABLE_STATUS")]
+    internal sealed class GetDisableStatusEvent : MarkupEventBase<bool> { }
+
+    // Port 7001, AWiCDiag.
+    [MarkupEvent("UPDATE_STATUS")]
+    internal sealed class StatusEvent : MarkupEventBase<Troubleshoot> { }
+
+    [MarkupEvent("GET_ADAPTERLIST")]
+    internal sealed class GetAdapterListEvent : MarkupEventBase<string> { }
+
+    [MarkupEvent("GET_ADAPTER_PROFILES")]
+    internal sealed class GetAdapterProfilesEvent : MarkupEventBase<AdapterProfile[]> { }
+
+    [MarkupEvent("GET_CURRENT_STATUS")]
+    internal sealed class GetCurrentStatusEvent : MarkupEventBase<CurrentStatus> { }
+
+    [MarkupEvent("GET_ADVANCED_STATUS")]
+    internal sealed class GetAdvancedStatusEvent : MarkupEventBase<AdvancedStatus> { }
+
+    [MarkupEvent("START_TROUBLESHOOTING")]
+    internal sealed class StartTroubleshootingEvent : MarkupEventBase<Troubleshooting> { }
+
+    [MarkupEvent("GET_DC_STATISTICS")]
+    internal sealed class GetDCStatisticsEvent : MarkupEventBase<DiaDiagnostics> { }
+
+    [MarkupEvent("STOP_TEST")]
+    internal sealed class StopTestEvent : MarkupEventBase<string> { }
+
+    [MarkupEvent("CARD_PLUG_OUT")]
+    internal sealed class CardPlugOutEvent : MarkupEventBase<string> { }
+
+    [MarkupEvent("GET_WIFI_INFO")]
+    internal sealed class GetWifiInfoEvent : MarkupEventBase<WifiInfo> { }
+}
