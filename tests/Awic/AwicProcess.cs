@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics;
 using System.IO;
+using System.Threading;
 
 namespace Wcct.Tests.Awic
 {
@@ -24,14 +25,24 @@ namespace Wcct.Tests.Awic
                 RedirectStandardOutput = true,
             };
             _process = Process.Start(info);
-            // The first line says the port is open.
-            var line = _process.StandardOutput.ReadLine() ?? "";
-            if (!line.Contains("listening"))
+            // The first line says the port is open; the rest is read off so the pipe never fills.
+            var listening = new ManualResetEventSlim();
+            var reader = new Thread(() =>
+            {
+                string line;
+                while ((line = _process.StandardOutput.ReadLine()) != null)
+                {
+                    if (line.Contains("listening"))
+                        listening.Set();
+                }
+            });
+            reader.IsBackground = true;
+            reader.Start();
+            if (!listening.Wait(10000))
             {
                 Dispose();
-                throw new InvalidOperationException(exe + ": " + line);
+                throw new InvalidOperationException(exe + " did not start");
             }
-            _process.BeginOutputReadLine();
         }
 
         public bool WaitForExit(int milliseconds)

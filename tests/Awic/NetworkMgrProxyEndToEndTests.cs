@@ -23,15 +23,22 @@ namespace Wcct.Tests.Awic
                 using (var awicMgr = new AwicProcess(Path.Combine("AWiC", "AWiCMgr.exe")))
                 {
                     var proxy = new NetworkMgrProxy();
-                    var stale = new Adapter { Guid = "stale" };
-                    proxy.NetworkList.Add(stale);
-                    Assert.True(SpinWait.SpinUntil(() => !proxy.NetworkList.Contains(stale), 10000));
-                    Assert.Equal(expected, proxy.NetworkList.Select(a => a.Name));
-                    Assert.All(proxy.NetworkList, a => Assert.Equal("On", a.RadioState));
+                    try
+                    {
+                        var stale = new Adapter { Guid = "stale" };
+                        proxy.NetworkList.Add(stale);
+                        Assert.True(SpinWait.SpinUntil(() => !proxy.NetworkList.Contains(stale), 10000));
+                        Assert.Equal(expected, proxy.NetworkList.Select(a => a.Name));
+                        Assert.All(proxy.NetworkList, a => Assert.Equal("On", a.RadioState));
 
-                    proxy.ExitAsync();
-                    Assert.True(awicMgr.WaitForExit(10000));
-                    Assert.True(SpinWait.SpinUntil(() => !proxy.IsAvailable, 10000));
+                        proxy.ExitAsync();
+                        Assert.True(awicMgr.WaitForExit(10000));
+                        Assert.True(SpinWait.SpinUntil(() => !proxy.IsAvailable, 10000));
+                    }
+                    finally
+                    {
+                        NetworkMgrProxyTests.Close(proxy);
+                    }
                 }
             }
             finally

@@ -3,6 +3,7 @@ using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Newtonsoft.Json.Linq;
@@ -49,12 +50,36 @@ namespace Wcct.Tests.NetworkManagement
     }
 
     [Collection("Ports")]
-    public class NetworkMgrProxyTests
+    public class NetworkMgrProxyTests : IDisposable
     {
+        private readonly List<NetworkMgrProxy> _proxies = new List<NetworkMgrProxy>();
+
+        /// <summary>
+        /// The proxy keeps its channel for the program's life and has no way to close it; a test
+        /// must, or Mono waits at exit for the channel's threads.
+        /// </summary>
+        internal static void Close(NetworkMgrProxy proxy)
+        {
+            var field = typeof(NetworkMgrProxy).GetField("_ipc", BindingFlags.NonPublic | BindingFlags.Instance);
+            ((IDisposable)field.GetValue(proxy)).Dispose();
+        }
+
+        public void Dispose()
+        {
+            _proxies.ForEach(Close);
+        }
+
+        private NetworkMgrProxy NewProxy()
+        {
+            var proxy = new NetworkMgrProxy();
+            _proxies.Add(proxy);
+            return proxy;
+        }
+
         [Fact]
         public void Connects_asks_for_the_status_and_sends_commands()
         {
-            var proxy = new NetworkMgrProxy();
+            var proxy = NewProxy();
             var changes = 0;
             proxy.IsAvailbleChanged += (s, e) => Interlocked.Increment(ref changes);
             Assert.False(proxy.IsAvailable);
@@ -74,9 +99,9 @@ namespace Wcct.Tests.NetworkManagement
             }
         }
 
-        private static NetworkMgrProxy ProxyWith(params string[] guids)
+        private NetworkMgrProxy ProxyWith(params string[] guids)
         {
-            var proxy = new NetworkMgrProxy();
+            var proxy = NewProxy();
             proxy.SynchronizationContext = new InlineSynchronizationContext();
             foreach (var guid in guids)
                 proxy.NetworkList.Add(new Adapter { Guid = guid, Name = "old " + guid });
