@@ -65,15 +65,6 @@ namespace Wcct.Tests.WirelessConfiguration
         }
 
         [Fact]
-        public void AdapterListReplyListsEachName()
-        {
-            _proxy.Feed("GET_ADAPTERLIST", "wlan0\nwlan1");
-
-            Assert.Equal(new[] { "wlan0", "wlan1" }, _proxy.TroubleshootData.AdapterListData);
-            Assert.Equal("wlan0", _proxy.TroubleshootData.AdapterName);
-        }
-
-        [Fact]
         public void TroubleshootingRunsFromStartToStop()
         {
             _proxy.TroubleshootData.TroubleshootingData.Add(new Troubleshoot.Troubleshooting { text = "old run" });

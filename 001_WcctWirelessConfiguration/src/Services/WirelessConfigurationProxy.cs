@@ -156,20 +156,13 @@ namespace Wcct.WirelessConfiguration.Services
         #endregion
 
         #region Event handlers
-        /// <summary>
-        /// The helper sends the adapter names one per line.
-        /// </summary>
         [MarkupEventHandler(typeof(GetAdapterlistEvent))]
         private void OnGetAdapterlist(IMarkupEvent markupEvent, IWirelessConfigurationProxy context)
         {
-            var adapterList = ((GetAdapterlistEvent)markupEvent).Parameter ?? string.Empty;
-            var names = adapterList.Split(new[] { '\n' }, StringSplitOptions.RemoveEmptyEntries);
-            this.TroubleshootData.AdapterName = names.Length > 0 ? names[0] : string.Empty;
+            var adapterList = ((GetAdapterlistEvent)markupEvent).Parameter;
+            this.TroubleshootData.AdapterName = adapterList;
             this.TroubleshootData.AdapterListData.Clear();
-            foreach (string name in names)
-            {
-                this.TroubleshootData.AdapterListData.Add(name);
-            }
+            this.TroubleshootData.AdapterListData.Add(adapterList);
         }
 
         /// <summary>
