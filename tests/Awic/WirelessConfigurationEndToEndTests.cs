@@ -136,7 +136,7 @@ namespace Wcct.Tests.Awic
                     });
                     Assert.True(SpinWait.SpinUntil(() => data.TroubleshootingRun == TroubleShootingRunStaus.TroubleShootingComplete, 10000));
 
-                    Assert.Equal(names, data.AdapterListData);
+                    Assert.Equal(string.Join("\n", names), data.AdapterName);
                     Assert.Equal(_ipv4, data.CurrentStatusData.IpAddress);
                     Assert.Equal(Environment.MachineName, data.DiaDiagnosticsData.ClientName);
                     Assert.NotEmpty(data.TroubleshootingData);
