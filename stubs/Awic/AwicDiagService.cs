@@ -21,7 +21,6 @@ namespace Awic
         public override void Configure(Host host)
         {
             base.Configure(host);
-            host.CommandProcessor.AddCommandHandler(OnUpdate);
             host.CommandProcessor.AddCommandHandler(OnGetAdapterList);
             host.CommandProcessor.AddCommandHandler(OnGetAdapterProfiles);
             host.CommandProcessor.AddCommandHandler(OnGetCurrentStatus);
@@ -62,12 +61,6 @@ namespace Awic
             }
             Host.Send(new StopTestEvent { Parameter = "Complete", Referrer = _runUin });
             _runUin = null;
-        }
-
-        [MarkupCommandHandler(typeof(UpdateCommand))]
-        private void OnUpdate(IMarkupCommand command, Host host)
-        {
-            host.Reply(command, new StatusEvent { Parameter = new Troubleshoot() });
         }
 
         [MarkupCommandHandler(typeof(GetAdapterListCommand))]

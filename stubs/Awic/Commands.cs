@@ -41,9 +41,6 @@ namespace Awic
     internal sealed class ExitCommand : MarkupCommandBase<Nil> { }
 
     // Port 7001, AWiCDiag.
-    [MarkupCommand("UPDATE")]
-    internal sealed class UpdateCommand : MarkupCommandBase<string> { }
-
     [MarkupCommand("GET_ADAPTERLIST")]
     internal sealed class GetAdapterListCommand : MarkupCommandBase<Nil> { }
 

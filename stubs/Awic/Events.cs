@@ -18,9 +18,6 @@ namespace Awic
     internal sealed class GetDisableStatusEvent : MarkupEventBase<bool> { }
 
     // Port 7001, AWiCDiag.
-    [MarkupEvent("UPDATE_STATUS")]
-    internal sealed class StatusEvent : MarkupEventBase<Troubleshoot> { }
-
     [MarkupEvent("GET_ADAPTERLIST")]
     internal sealed class GetAdapterListEvent : MarkupEventBase<string> { }
 

@@ -77,14 +77,7 @@ namespace Awic
 
         public static string Speed(NetworkInterface adapter)
         {
-            try
-            {
-                return (adapter.Speed / 1000000) + " Mbps";
-            }
-            catch (Exception)
-            {
-                return null;
-            }
+            return (adapter.Speed / 1000000) + " Mbps";
         }
     }
 }

@@ -52,10 +52,6 @@ namespace Awic
     }
 
     // Port 7001, AWiCDiag.
-    internal sealed class Troubleshoot
-    {
-    }
-
     internal sealed class TroubleshootProfile
     {
         public int Mode { get; set; }
