@@ -62,5 +62,24 @@ namespace Wcct.Tests.NetworkManagement
             Assert.Single(_proxy.Sent);
             Assert.Equal(2, changed.Count);
         }
+
+        [Fact]
+        public void The_timer_refreshes_on_a_second_visit_too()
+        {
+            _proxy.IsAvailable = true;
+            var model = new NWDetailViewModel();
+            var context = new NavigationContext(new Uri("toolkit://Detail/View/NWDetailView"));
+            model.OnNavigatedTo(context);
+            model.OnNavigatedFrom(context);
+            model.OnNavigatedTo(context);
+            try
+            {
+                Assert.True(SpinWait.SpinUntil(() => _proxy.Sent.Count == 2, 12000));
+            }
+            finally
+            {
+                model.OnNavigatedFrom(context);
+            }
+        }
     }
 }
