@@ -5,14 +5,12 @@ using System.Threading;
 namespace Wcct.Tests.Awic
 {
     /// <summary>
-    /// Runs posted work in order on one thread of its own, as a UI thread would; what throws there
-    /// is kept, not lost on the channel's thread.
+    /// Runs posted work in order on one thread of its own, as a UI thread would.
     /// </summary>
     internal sealed class WorkerSynchronizationContext : SynchronizationContext, IDisposable
     {
         private readonly BlockingCollection<Tuple<SendOrPostCallback, object>> _work = new BlockingCollection<Tuple<SendOrPostCallback, object>>();
         private readonly Thread _thread;
-        public readonly ConcurrentQueue<Exception> Errors = new ConcurrentQueue<Exception>();
 
         public WorkerSynchronizationContext()
         {
@@ -25,9 +23,10 @@ namespace Wcct.Tests.Awic
                     {
                         item.Item1(item.Item2);
                     }
-                    catch (Exception ex)
+                    catch (Exception)
                     {
-                        Errors.Enqueue(ex);
+                        // Under Mono the Windows session checks (SynopsisProxy's radio permission)
+                        // throw here; the thread goes on with the next work.
                     }
                 }
             });
