@@ -173,12 +173,9 @@ namespace Wcct.WirelessConfiguration.Services
         {
             var profiles = ((GetAdapterProfilesEvent)markupEvent).Parameter;
             this.TroubleshootData._adapterProfiles.Clear();
-            if (profiles != null)
+            foreach (AdapterProfile profile in profiles)
             {
-                foreach (AdapterProfile profile in profiles)
-                {
-                    this.TroubleshootData._adapterProfiles.Add(profile);
-                }
+                this.TroubleshootData._adapterProfiles.Add(profile);
             }
         }
 
