@@ -63,7 +63,6 @@ namespace Wcct.Tests.WirelessConfiguration
             string shown = diagnostics.DriverDate;
 
             diagnostics.DriverDate = "2012-13-40";
-            diagnostics.DriverDate = "5/17/2012";
 
             Assert.Equal(new DateTime(2012, 5, 17).ToShortDateString(), shown);
             Assert.Equal(shown, diagnostics.DriverDate);

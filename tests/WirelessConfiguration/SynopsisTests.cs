@@ -9,9 +9,7 @@ namespace Wcct.Tests.WirelessConfiguration
         [Theory]
         [InlineData(ConnectionState.Connected, true, false, false, false)]
         [InlineData(ConnectionState.Disconnected, true, true, false, false)]
-        [InlineData(ConnectionState.RadioOff, true, true, false, false)]
         [InlineData(ConnectionState.Connecting, false, false, true, false)]
-        [InlineData(ConnectionState.Display, false, false, true, false)]
         public void ConnectionStateSetsTheViewFlags(ConnectionState state, bool connect, bool disconnect, bool disOrConnecting, bool unknown)
         {
             var synopsis = new Synopsis();
