@@ -7,15 +7,6 @@ using Xunit;
 
 namespace Wcct.Tests.Net
 {
-    /// <summary>Runs posted callbacks at once, on the thread that posts them.</summary>
-    public sealed class InlineSynchronizationContext : SynchronizationContext
-    {
-        public override void Post(SendOrPostCallback d, object state)
-        {
-            d(state);
-        }
-    }
-
     /// <summary>The hosted network through the WLAN API stand-in (stubs/wlanapi), whose state is reset for each test.</summary>
     public class WlanHostedNetworkTests
     {

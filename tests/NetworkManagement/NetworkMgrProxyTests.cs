@@ -13,15 +13,6 @@ using Xunit;
 
 namespace Wcct.Tests.NetworkManagement
 {
-    /// <summary>Runs posted work at once, on the caller's thread.</summary>
-    internal sealed class InlineSynchronizationContext : SynchronizationContext
-    {
-        public override void Post(SendOrPostCallback d, object state)
-        {
-            d(state);
-        }
-    }
-
     /// <summary>The server end of port 7000, recording what the clients send.</summary>
     internal sealed class PortRecorder : IPodIpcObserver
     {
