@@ -51,6 +51,12 @@ namespace Wcct.NetworkManagement
 
             // Handlers are added once; a second call would throw on duplicate keys.
             AddEventHandlers();
+
+            // The channel may have connected before the handler was added.
+            if (_ipc.State == IpcState.ConnectionEstablished)
+            {
+                Ipc_StateChanged(_ipc, EventArgs.Empty);
+            }
         }
 
         public bool IsAvailable
