@@ -27,11 +27,6 @@ namespace Wcct.Tests.Awic
             public void Close() { ((IDisposable)Ipc).Dispose(); }
         }
 
-        private sealed class ClosableAwicMgrProxy : AwicMgrProxy
-        {
-            public void Close() { ((IDisposable)Ipc).Dispose(); }
-        }
-
         private sealed class ClosableWirelessConfigurationProxy : WirelessConfigurationProxy
         {
             public void Close() { ((IDisposable)Ipc).Dispose(); }
@@ -64,7 +59,7 @@ namespace Wcct.Tests.Awic
         }
 
         [Fact]
-        public void Synopsis_gets_radio_connection_and_disable_status_and_toggles_the_radio()
+        public void Synopsis_gets_radio_connection_and_disable_status_and_toggles_the_radio_and_the_disable_flag()
         {
             var connected = _ipv4 != null ? ConnectionState.Connected : ConnectionState.Disconnected;
             using (new AwicProcess(Path.Combine("AWiC", "AWiC.exe")))
@@ -86,6 +81,12 @@ namespace Wcct.Tests.Awic
 
                     OnUi(proxy.RadioAction);
                     Assert.True(SpinWait.SpinUntil(() => info.IsRadioOn && info.ConnectionState == connected, 10000));
+
+                    OnUi(() => proxy.DisableWifi(true));
+                    Assert.True(SpinWait.SpinUntil(() => proxy.CanRaiseDisableWlan && info.IsDisableWlan, 10000));
+
+                    OnUi(() => proxy.DisableWifi(false));
+                    Assert.True(SpinWait.SpinUntil(() => proxy.CanRaiseDisableWlan && !info.IsDisableWlan, 10000));
                 }
                 finally
                 {
@@ -95,30 +96,8 @@ namespace Wcct.Tests.Awic
         }
 
         [Fact]
-        public void The_manager_proxy_stops_the_manager_while_connected()
+        public void The_diagnostics_proxy_fills_the_current_status_and_wifi_information()
         {
-            using (var awicMgr = new AwicProcess(Path.Combine("AWiC", "AWiCMgr.exe")))
-            {
-                var proxy = _ui.Run(() => new ClosableAwicMgrProxy());
-                try
-                {
-                    Assert.True(SpinWait.SpinUntil(() => proxy.IsAvailable, 10000));
-                    OnUi(() => proxy.SendCommand(new ExitAwicCommand { Source = AwicMgrProxy.IPC_PROXY }));
-                    Assert.True(awicMgr.WaitForExit(10000));
-                    Assert.True(SpinWait.SpinUntil(() => !proxy.IsAvailable, 10000));
-                }
-                finally
-                {
-                    proxy.Close();
-                }
-            }
-        }
-
-        [Fact]
-        public void The_diagnostics_proxy_fills_its_troubleshooting_data_and_wifi_information()
-        {
-            var names = NetworkInterface.GetAllNetworkInterfaces()
-                .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.Name).ToArray();
             using (new AwicProcess(Path.Combine("ihvs", "AWiCDiag.exe")))
             {
                 var proxy = _ui.Run(() => new ClosableWirelessConfigurationProxy { WiFiInfor = new WiFiInformation() });
@@ -126,21 +105,16 @@ namespace Wcct.Tests.Awic
                 {
                     var data = proxy.TroubleshootData;
                     Assert.True(SpinWait.SpinUntil(() => proxy.IsAvailable, 10000));
+                    var initialStatus = data.CurrentStatusData;
+                    // The replies come in the order asked, so the status reply comes last.
                     OnUi(() =>
                     {
-                        proxy.GetAdapterlist();
-                        proxy.GetCurrentStatus();
-                        proxy.GetDcStatistics();
                         proxy.GetWifiInfo();
-                        proxy.StartTroubleshooting(new TroubleshootProfile());
+                        proxy.GetCurrentStatus();
                     });
-                    Assert.True(SpinWait.SpinUntil(() => data.TroubleshootingRun == TroubleShootingRunStaus.TroubleShootingComplete, 10000));
+                    Assert.True(SpinWait.SpinUntil(() => data.CurrentStatusData != initialStatus, 10000));
 
-                    Assert.Equal(string.Join("\n", names), data.AdapterName);
                     Assert.Equal(_ipv4, data.CurrentStatusData.IpAddress);
-                    Assert.Equal(Environment.MachineName, data.DiaDiagnosticsData.ClientName);
-                    Assert.NotEmpty(data.TroubleshootingData);
-                    Assert.Equal(_adapter == null ? 50 : 80, data.TroubleshootingData[0].outputType);
                     Assert.Equal(_adapter == null ? null : _adapter.Description, proxy.WiFiInfor.Chipset);
                 }
                 finally

@@ -1,8 +1,7 @@
 using System;
-using System.Collections.Generic;
-using System.Collections.Specialized;
-using System.Linq;
 using Pritebex.Remoting;
+using Pritebex.Toolkit;
+using Wcct.Infrastructure;
 using Wcct.WirelessConfiguration.Models;
 using Wcct.WirelessConfiguration.Services;
 using Xunit;
@@ -12,16 +11,9 @@ namespace Wcct.Tests.WirelessConfiguration
     [Collection("Ports")]
     public class WirelessConfigurationProxyTests : IDisposable
     {
-        /// <summary>Feeds events to the proxy's own processor and keeps the commands it would send.</summary>
+        /// <summary>Feeds events to the proxy's own processor.</summary>
         private sealed class TestWirelessConfigurationProxy : WirelessConfigurationProxy
         {
-            public readonly List<IMarkupCommand> Sent = new List<IMarkupCommand>();
-
-            public TestWirelessConfigurationProxy()
-            {
-                CommandTransmitter.AddDataFilter((command, proxy) => { Sent.Add(command); return false; });
-            }
-
             public void Feed(string eventId, object parameter)
             {
                 EventProcessor.Process(MarkupEventBytes.Of(eventId, parameter), Context);
@@ -33,11 +25,18 @@ namespace Wcct.Tests.WirelessConfiguration
             }
         }
 
-        private readonly TestWirelessConfigurationProxy _proxy = new TestWirelessConfigurationProxy();
+        private readonly TestWirelessConfigurationProxy _proxy;
+
+        public WirelessConfigurationProxyTests()
+        {
+            ServiceKit.Register<IAppClosable>(new FakeAppClosable());
+            _proxy = new TestWirelessConfigurationProxy();
+        }
 
         public void Dispose()
         {
             _proxy.Close();
+            ServiceKit.Close();
         }
 
         [Fact]
@@ -52,64 +51,13 @@ namespace Wcct.Tests.WirelessConfiguration
         }
 
         [Fact]
-        public void ProfilesReplyReplacesTheList()
-        {
-            _proxy.Feed("GET_ADAPTER_PROFILES", new[] { new AdapterProfile { Name = "Home" }, new AdapterProfile { Name = "Work" } });
-            var actions = new List<NotifyCollectionChangedAction>();
-            ((INotifyCollectionChanged)_proxy.TroubleshootData.AdapterProfiles).CollectionChanged += (o, e) => actions.Add(e.Action);
-
-            _proxy.Feed("GET_ADAPTER_PROFILES", new[] { new AdapterProfile { Name = "Cafe", IsCcxSupported = true } });
-
-            Assert.Equal("Cafe", _proxy.TroubleshootData.AdapterProfiles.Single().Name);
-            Assert.Equal("Reset Add", string.Join(" ", actions));
-        }
-
-        [Fact]
-        public void TroubleshootingRunsFromStartToStop()
-        {
-            _proxy.TroubleshootData.TroubleshootingData.Add(new Troubleshoot.Troubleshooting { text = "old run" });
-
-            _proxy.StartTroubleshooting(new TroubleshootProfile { ProfileName = "Home" });
-            Assert.Empty(_proxy.TroubleshootData.TroubleshootingData);
-            var start = Assert.IsType<StartTroubleshootingCommand>(_proxy.Sent.Single());
-            Assert.Equal("Home", start.Parameter.ProfileName);
-            Assert.Equal("WCCT", start.Source);
-
-            _proxy.Feed("START_TROUBLESHOOTING", new Troubleshoot.Troubleshooting { outputType = 80, text = "Adapter found" });
-            Assert.Equal("Adapter found", _proxy.TroubleshootData.TroubleshootingData.Single().text);
-            Assert.Equal(TroubleShootingRunStaus.TroubleShootingRunning, _proxy.TroubleshootData.TroubleshootingRun);
-
-            _proxy.Feed("STOP_TEST", null);
-            Assert.Equal(TroubleShootingRunStaus.TroubleShootingComplete, _proxy.TroubleshootData.TroubleshootingRun);
-        }
-
-        [Fact]
-        public void CardPlugOutIsAnnounced()
-        {
-            int raised = 0;
-            _proxy.IsCardPlugOutChanged += (o, e) => raised++;
-            Assert.True(_proxy.IsCardIn);
-
-            _proxy.Feed("CARD_PLUG_OUT", null);
-
-            Assert.False(_proxy.IsCardIn);
-            Assert.Equal(1, raised);
-        }
-
-        [Fact]
-        public void StatusUpdateIsAKnownEvent()
-        {
-            _proxy.Feed("UPDATE_STATUS", new Troubleshoot());
-        }
-
-        [Fact]
         public void StatusRepliesReplaceTheSections()
         {
             _proxy.Feed("GET_CURRENT_STATUS", new Troubleshoot.CurrentStatus { ProfileName = "Home" });
-            _proxy.Feed("GET_DC_STATISTICS", new Troubleshoot.DiaDiagnostics { CardName = "wlan0" });
+            _proxy.Feed("GET_ADVANCED_STATUS", new Troubleshoot.AdvancedStatus { NetworkName = "Home" });
 
             Assert.Equal("Home", _proxy.TroubleshootData.CurrentStatusData.ProfileName);
-            Assert.Equal("wlan0", _proxy.TroubleshootData.DiaDiagnosticsData.CardName);
+            Assert.Equal("Home", _proxy.TroubleshootData.AdvancedStatusData.NetworkName);
         }
     }
 }

@@ -1,5 +1,7 @@
 using System;
+using System.Diagnostics;
 using Pritebex.Remoting;
+using Pritebex.Toolkit;
 using Wcct.Infrastructure;
 using Wcct.WirelessConfiguration.Models;
 
@@ -21,6 +23,47 @@ namespace Wcct.WirelessConfiguration.Services
             this.TroubleshootData = new TroubleshootAllData();
             this.IsCardIn = true;
             Initialize();
+
+            IAppClosable appClosable = ServiceLocator.GetInstance<IAppClosable>();
+            appClosable.Disposing += this.OnApplicationDisposing;
+        }
+
+        /// <summary>
+        /// When the session is active, a live IPC channel lets the helper exit by command; without
+        /// one, the process is killed by path.
+        /// </summary>
+        void OnApplicationDisposing(object sender, EventArgs e)
+        {
+            if (ProcessHanlde.GetIsProcessSessionActive())
+            {
+                if (!this.IsAvailable)
+                {
+                    ExitAwicDiagWhenNoConnected();
+                    Logging.Info("WirelessConfigurationProxy OnApplicationDisposing ExitAwicDiagWhenNoConnected");
+                    return;
+                }
+
+                this.CommandTransmitter.SendData(new ExitAwicCommand(), this);
+                Logging.Info("WirelessConfigurationProxy = ProcessHanlde.GetIsProcessSessionActive()");
+            }
+            else
+            {
+                Logging.Info("WirelessConfigurationProxy ! ProcessHanlde.GetIsProcessSessionActive()");
+            }
+        }
+
+        /// <summary>
+        /// Kills the helper only if its image sits under the ihvs folder next to this executable.
+        /// </summary>
+        private void ExitAwicDiagWhenNoConnected()
+        {
+            string name = "AWiCDiag";
+            string tempMainModule = Process.GetCurrentProcess().MainModule.FileName;
+            string tempDir = tempMainModule.Substring(0,
+                tempMainModule.LastIndexOf("\\"));
+            string exePath = tempDir + "\\ihvs\\" + name + ".exe";
+
+            ProcessHanlde.KillImageMatchPath(name, exePath);
         }
 
         #region IsAvailble Changed
