@@ -17,7 +17,6 @@ namespace Wcct.Infrastructure
             Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), "Pritebex", "Wcct", "Settings.xml"));
 
         private readonly string _path;
-        private readonly object _syncRoot = new object();
         private Dictionary<string, string> _values;
 
         public ConfigurationSettings(string path)
@@ -45,28 +44,22 @@ namespace Wcct.Infrastructure
         /// </summary>
         public T GetValueByKey<T>(string key, T defaultValue)
         {
-            lock (_syncRoot)
+            string text;
+            if (Values.TryGetValue(key, out text))
             {
-                string text;
-                if (Values.TryGetValue(key, out text))
-                {
-                    return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
-                }
-                return defaultValue;
+                return (T)Convert.ChangeType(text, typeof(T), CultureInfo.InvariantCulture);
             }
+            return defaultValue;
         }
 
         public void SetValueByKey<T>(string key, T value)
         {
-            lock (_syncRoot)
-            {
-                Values[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
+            Values[key] = Convert.ToString(value, CultureInfo.InvariantCulture);
 
-                var document = new XDocument(new XElement("Settings",
-                    Values.Select(pair => new XElement("Setting", new XAttribute("Key", pair.Key), new XAttribute("Value", pair.Value)))));
-                Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_path)));
-                document.Save(_path);
-            }
+            var document = new XDocument(new XElement("Settings",
+                Values.Select(pair => new XElement("Setting", new XAttribute("Key", pair.Key), new XAttribute("Value", pair.Value)))));
+            Directory.CreateDirectory(Path.GetDirectoryName(Path.GetFullPath(_path)));
+            document.Save(_path);
         }
 
         private Dictionary<string, string> Values

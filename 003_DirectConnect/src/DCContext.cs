@@ -27,7 +27,7 @@ namespace DirectConnect
         public DCContext(DCWpaSupplicant supplicant)
         {
             _supplicant = supplicant;
-            _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
+            _synchronizationContext = SynchronizationContext.Current;
 
             _supplicant.DeviceFound += device => Post(() => _peers.Update(device));
             _supplicant.DeviceLost += address => Post(() => _peers.Remove(address));
@@ -153,7 +153,7 @@ namespace DirectConnect
         private void Connect(DCP2PDevice device, p2p_wps_method method, string pin)
         {
             var join = device.isNetworkHost;
-            var connectingContext = new DCP2PConnectingContext(device) { Pin = pin };
+            var connectingContext = new DCP2PConnectingContext(device);
             GoTo(join ? DCState.P2PJoining : DCState.P2PConnecting, connectingContext);
             _supplicant.Connect(device.p2pDeviceAddress.GetAddressBytes(), method, pin, join);
         }

@@ -17,7 +17,7 @@ namespace DirectConnect
         {
             _dc = dc;
             _vInterface = vInterface;
-            _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
+            _synchronizationContext = SynchronizationContext.Current;
         }
 
         /// <summary>

@@ -15,11 +15,6 @@ namespace DirectConnect
         public DCP2PDevice RemoteDevice { get; private set; }
 
         /// <summary>
-        /// Null when connecting by push button.
-        /// </summary>
-        public string Pin { get; set; }
-
-        /// <summary>
         /// The group this side owns while the peer has still to join it.
         /// </summary>
         public DCP2PConnectedContext Connected { get; private set; }

@@ -1,12 +1,9 @@
-using System;
-
 namespace DirectConnect
 {
     /// <summary>
-    /// Serializable mirror of DCDeviceType; the names and their order match, since the two are
+    /// Managed mirror of DCDeviceType; the names and their order match, since the two are
     /// cast into each other by numeric value.
     /// </summary>
-    [Serializable]
     public enum ManagedDCDeviceType
     {
         DC_DeviceUnknown,

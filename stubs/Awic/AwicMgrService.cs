@@ -1,6 +1,5 @@
 // Stand-in for the vendor's AWiCMgr process (port 7000, see Program.cs): the list of this
-// machine's network adapters with a radio switch per adapter, in the FolksyEvent form the network
-// page reads.
+// machine's network adapters, in the FolksyEvent form the network page reads.
 namespace Awic
 {
     using System.Collections.Generic;
@@ -9,16 +8,12 @@ namespace Awic
 
     internal sealed class AwicMgrService : ServiceBase
     {
-        private readonly HashSet<System.Guid> _radioOff = new HashSet<System.Guid>();
         private Dictionary<string, Adapter> _lastRows;
 
         public override void Configure(Host host)
         {
             base.Configure(host);
             host.CommandProcessor.AddCommandHandler(OnRefresh);
-            host.CommandProcessor.AddCommandHandler(OnSetRadioStatus);
-            host.CommandProcessor.AddCommandHandler(OnSetPopups);
-            host.CommandProcessor.AddCommandHandler(OnExit);
             _lastRows = Rows().ToDictionary(row => row.Guid);
         }
 
@@ -33,7 +28,7 @@ namespace Awic
                     Guid = guid,
                     ConnectionStatus = n.OperationalStatus.ToString(),
                     Mode = n.NetworkInterfaceType.ToString(),
-                    RadioState = _radioOff.Contains(System.Guid.Parse(guid)) ? "Off" : "On",
+                    RadioState = "On",
                 };
             }).ToList();
         }
@@ -61,36 +56,6 @@ namespace Awic
         private void OnRefresh(IMarkupCommand command, Host host)
         {
             host.SendFolksy("REFRESH", Json.Stringfy(Rows()), command.Uin);
-        }
-
-        [MarkupCommandHandler(typeof(SetRadioStatusCommand))]
-        private void OnSetRadioStatus(IMarkupCommand command, Host host)
-        {
-            var setting = ((SetRadioStatusCommand)command).Parameter;
-            if (setting.bOnRadioStaus)
-                _radioOff.Remove(setting.guid);
-            else
-                _radioOff.Add(setting.guid);
-            var row = Rows().FirstOrDefault(r => System.Guid.Parse(r.Guid) == setting.guid);
-            if (row != null)
-            {
-                _lastRows[row.Guid] = row;
-                host.SendFolksy("ADD_ROW", Json.Stringfy(row), command.Uin);
-            }
-        }
-
-        /// <summary>
-        /// The stand-in shows no pop-ups, so there is nothing to answer.
-        /// </summary>
-        [MarkupCommandHandler(typeof(SetPopupsCommand))]
-        private void OnSetPopups(IMarkupCommand command, Host host)
-        {
-        }
-
-        [MarkupCommandHandler(typeof(ExitCommand))]
-        private void OnExit(IMarkupCommand command, Host host)
-        {
-            host.Running = false;
         }
     }
 }

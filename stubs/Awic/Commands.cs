@@ -2,7 +2,6 @@
 // with the ids and payloads its proxies use.
 namespace Awic
 {
-    using System;
     using Pritebex.Remoting;
 
     [MarkupCommand("EXIT_PROCESS")]
@@ -31,36 +30,12 @@ namespace Awic
     [MarkupCommand("GET_STATUS")]
     internal sealed class GetStatusCommand : MarkupCommandBase<Nil> { }
 
-    [MarkupCommand("SET_RADIO_STATUS")]
-    internal sealed class SetRadioStatusCommand : MarkupCommandBase<RadioSetting> { }
-
-    [MarkupCommand("SET_POPUPS")]
-    internal sealed class SetPopupsCommand : MarkupCommandBase<Guid> { }
-
-    [MarkupCommand("EXIT")]
-    internal sealed class ExitCommand : MarkupCommandBase<Nil> { }
-
     // Port 7001, AWiCDiag.
-    [MarkupCommand("GET_ADAPTERLIST")]
-    internal sealed class GetAdapterListCommand : MarkupCommandBase<Nil> { }
-
-    [MarkupCommand("GET_ADAPTER_PROFILES")]
-    internal sealed class GetAdapterProfilesCommand : MarkupCommandBase<Nil> { }
-
     [MarkupCommand("GET_CURRENT_STATUS")]
     internal sealed class GetCurrentStatusCommand : MarkupCommandBase<Nil> { }
 
     [MarkupCommand("GET_ADVANCED_STATUS")]
     internal sealed class GetAdvancedStatusCommand : MarkupCommandBase<Nil> { }
-
-    [MarkupCommand("START_TROUBLESHOOTING")]
-    internal sealed class StartTroubleshootingCommand : MarkupCommandBase<TroubleshootProfile> { }
-
-    [MarkupCommand("GET_DC_STATISTICS")]
-    internal sealed class GetDCStatisticsCommand : MarkupCommandBase<Nil> { }
-
-    [MarkupCommand("STOP_TEST")]
-    internal sealed class StopTestCommand : MarkupCommandBase<Nil> { }
 
     [MarkupCommand("GET_WIFI_INFO")]
     internal sealed class GetWifiInfoCommand : MarkupCommandBase<Nil> { }

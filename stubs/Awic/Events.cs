@@ -18,29 +18,11 @@ namespace Awic
     internal sealed class GetDisableStatusEvent : MarkupEventBase<bool> { }
 
     // Port 7001, AWiCDiag.
-    [MarkupEvent("GET_ADAPTERLIST")]
-    internal sealed class GetAdapterListEvent : MarkupEventBase<string> { }
-
-    [MarkupEvent("GET_ADAPTER_PROFILES")]
-    internal sealed class GetAdapterProfilesEvent : MarkupEventBase<AdapterProfile[]> { }
-
     [MarkupEvent("GET_CURRENT_STATUS")]
     internal sealed class GetCurrentStatusEvent : MarkupEventBase<CurrentStatus> { }
 
     [MarkupEvent("GET_ADVANCED_STATUS")]
     internal sealed class GetAdvancedStatusEvent : MarkupEventBase<AdvancedStatus> { }
-
-    [MarkupEvent("START_TROUBLESHOOTING")]
-    internal sealed class StartTroubleshootingEvent : MarkupEventBase<Troubleshooting> { }
-
-    [MarkupEvent("GET_DC_STATISTICS")]
-    internal sealed class GetDCStatisticsEvent : MarkupEventBase<DiaDiagnostics> { }
-
-    [MarkupEvent("STOP_TEST")]
-    internal sealed class StopTestEvent : MarkupEventBase<string> { }
-
-    [MarkupEvent("CARD_PLUG_OUT")]
-    internal sealed class CardPlugOutEvent : MarkupEventBase<string> { }
 
     [MarkupEvent("GET_WIFI_INFO")]
     internal sealed class GetWifiInfoEvent : MarkupEventBase<WifiInfo> { }

@@ -56,7 +56,7 @@ namespace Awic
             var nextPoll = DateTime.UtcNow;
             while (Running)
             {
-                var wait = service.HasWork ? 250 : (int)Math.Max(0, (nextPoll - DateTime.UtcNow).TotalMilliseconds);
+                var wait = (int)Math.Max(0, (nextPoll - DateTime.UtcNow).TotalMilliseconds);
                 byte[] message;
                 try
                 {
@@ -68,8 +68,6 @@ namespace Awic
                             _commandProcessor.Process(message, this);
                         continue;
                     }
-                    if (service.HasWork)
-                        service.DoWork();
                     if (DateTime.UtcNow >= nextPoll)
                     {
                         service.Poll();

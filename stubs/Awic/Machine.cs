@@ -47,13 +47,6 @@ namespace Awic
             return address == null ? null : address.Address.ToString();
         }
 
-        public static string Gateway(NetworkInterface adapter)
-        {
-            var gateway = adapter.GetIPProperties().GatewayAddresses
-                .FirstOrDefault(g => g.Address.AddressFamily == AddressFamily.InterNetwork);
-            return gateway == null ? null : gateway.Address.ToString();
-        }
-
         public static string Mac(NetworkInterface adapter)
         {
             var bytes = adapter.GetPhysicalAddress().GetAddressBytes();

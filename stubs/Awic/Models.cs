@@ -2,8 +2,6 @@
 // the Wcct program reads (its Synopsis, Troubleshoot and Adapter models). Unknown facts stay null.
 namespace Awic
 {
-    using System;
-
     // Port 7002, AWiC.
     internal sealed class RadioStatus
     {
@@ -45,25 +43,7 @@ namespace Awic
         }
     }
 
-    internal sealed class RadioSetting
-    {
-        public bool bOnRadioStaus { get; set; }
-        public Guid guid { get; set; }
-    }
-
     // Port 7001, AWiCDiag.
-    internal sealed class TroubleshootProfile
-    {
-        public int Mode { get; set; }
-        public string ProfileName { get; set; }
-    }
-
-    internal sealed class AdapterProfile
-    {
-        public string Name { get; set; }
-        public bool IsCcxSupported { get; set; }
-    }
-
     internal sealed class CurrentStatus
     {
         public string ProfileName { get; set; }
@@ -82,32 +62,6 @@ namespace Awic
         public string MacAddress { get; set; }
         public string ReceiveRate { get; set; }
         public string TransmitRate { get; set; }
-    }
-
-    internal sealed class Troubleshooting
-    {
-        public int outputType { get; set; }
-        public string text { get; set; }
-    }
-
-    internal sealed class DiaDiagnostics
-    {
-        public string MacAddress { get; set; }
-        public string ClientName { get; set; }
-        public string CardName { get; set; }
-        public DcStatistics DC_Statistics = new DcStatistics();
-    }
-
-    internal sealed class DcStatistics
-    {
-        public decimal? ullXmitFramesOK { get; set; }
-        public decimal? ullXmitUnicastFrames { get; set; }
-        public decimal? ullXmitTotalBytes { get; set; }
-        public decimal? ullXmitFramesDropped { get; set; }
-        public decimal? ullRcvFramesOK { get; set; }
-        public decimal? ullRcvUnicastFrames { get; set; }
-        public decimal? ullRcvTotalBytes { get; set; }
-        public decimal? ullRcvFramesWithErrors { get; set; }
     }
 
     internal sealed class WifiInfo

@@ -1,6 +1,6 @@
 // Stand-in for the Wi-Fi adapter vendor's three helper processes that the Wcct program talks to:
 // AWiC (port 7002, radio and connection status), AWiCMgr (port 7000, the adapter list) and
-// AWiCDiag (port 7001, troubleshooting and adapter details). One program takes its role from its
+// AWiCDiag (port 7001, adapter details). One program takes its role from its
 // own file name, listens on that role's loopback port through Pritebex.Remoting in the server
 // role, and answers every command from its own state and this machine's real network facts.
 namespace Awic
@@ -58,7 +58,6 @@ namespace Awic
                 Console.WriteLine("{0}: listening on 127.0.0.1:{1}", role, port);
                 host.Run(service);
                 Console.WriteLine("{0}: exit", role);
-                GC.KeepAlive(mutex);
             }
             return 0;
         }

@@ -30,15 +30,6 @@ namespace Awic
         {
         }
 
-        public virtual bool HasWork
-        {
-            get { return false; }
-        }
-
-        public virtual void DoWork()
-        {
-        }
-
         [MarkupCommandHandler(typeof(ExitProcessCommand))]
         private void OnExitProcess(IMarkupCommand command, Host host)
         {

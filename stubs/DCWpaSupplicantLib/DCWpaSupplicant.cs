@@ -44,8 +44,6 @@ namespace DCWpaSupplicantLib
     {
         public string ifname;
         public bool go;
-        public string ssid;
-        public byte[] go_dev_addr;
     }
 
     public sealed class DCWpaSupplicant : IDisposable
@@ -269,8 +267,8 @@ namespace DCWpaSupplicantLib
             client._ifname = NewInterfaceName();
             group.clients.Add(client);
 
-            var ownerGroup = new p2p_group { ifname = owner._ifname, go = true, ssid = group.ssid, go_dev_addr = owner.DeviceAddress };
-            var clientGroup = new p2p_group { ifname = client._ifname, go = false, ssid = group.ssid, go_dev_addr = owner.DeviceAddress };
+            var ownerGroup = new p2p_group { ifname = owner._ifname, go = true };
+            var clientGroup = new p2p_group { ifname = client._ifname, go = false };
             var ownerIfname = owner._ifname;
             var clientAddress = client.DeviceAddress;
             calls.Add(() => Raise(owner.GroupStarted, ownerGroup));

@@ -7,7 +7,7 @@
  * It exports the functions the hosted-network path calls, keeps the hosted network's settings,
  * key, state and peers in memory, hands back the native buffer layouts the C# side decodes, and
  * calls each registered notification callback on state and peer changes. There is no radio:
- * peers join and leave only through the StubWlan_* test controls at the end.
+ * peers join only through the StubWlan_PeerJoin test control at the end.
  */
 #include <stdint.h>
 #include <stdlib.h>
@@ -26,7 +26,6 @@ typedef int32_t BOOL;
 #define ERROR_INVALID_STATE 5023
 
 /* WLAN_HOSTED_NETWORK_STATE */
-#define HN_UNAVAILABLE 0
 #define HN_IDLE 1
 #define HN_ACTIVE 2
 
@@ -34,12 +33,9 @@ typedef int32_t BOOL;
 #define REASON_SUCCESS 0
 #define REASON_BAD_PARAMETERS 2
 #define REASON_STOP_BEFORE_START 10
-#define REASON_INTERFACE_AVAILABLE 11
-#define REASON_INTERFACE_UNAVAILABLE 12
 #define REASON_USER_ACTION 17
 #define REASON_CLIENT_ABORT 18
 #define REASON_PEER_ARRIVED 20
-#define REASON_PEER_DEPARTED 21
 
 #define SOURCE_HNWK 0x80
 #define CODE_STATE_CHANGE 0x1000
@@ -98,7 +94,6 @@ static pthread_mutex_t lock = PTHREAD_MUTEX_INITIALIZER;
 static CLIENT clients[MAX_HANDLES];
 static uintptr_t lastId;
 
-static BOOL capable = 1;
 static DWORD state = HN_IDLE;
 static uintptr_t owner; /* the handle that ran StartUsing, 0 after ForceStart */
 static BOOL configured;
@@ -450,12 +445,6 @@ static DWORD start(void *handle, int *failReason, int tie)
         pthread_mutex_unlock(&lock);
         return ERROR_INVALID_HANDLE;
     }
-    if (state == HN_UNAVAILABLE)
-    {
-        pthread_mutex_unlock(&lock);
-        setReason(failReason, REASON_INTERFACE_UNAVAILABLE);
-        return ERROR_INVALID_STATE;
-    }
     if (!configured || keyLength == 0)
     {
         pthread_mutex_unlock(&lock);
@@ -535,12 +524,11 @@ DWORD WlanHostedNetworkForceStop(void *handle, int *failReason, void *reserved)
 
 /* Test controls: not part of the WLAN API. */
 
-/* Back to a capable, unconfigured, idle hosted network with no key and no peers. Open handles
+/* Back to an unconfigured, idle hosted network with no key and no peers. Open handles
  * and their registrations stay. */
 void StubWlan_Reset(void)
 {
     pthread_mutex_lock(&lock);
-    capable = 1;
     state = HN_IDLE;
     owner = 0;
     configured = 0;
@@ -554,22 +542,6 @@ void StubWlan_Reset(void)
     memset(peers, 0, sizeof(peers));
     peerCount = 0;
     pthread_mutex_unlock(&lock);
-}
-
-/* Whether the machine has an adapter that can host a network; without one it is unavailable. */
-void StubWlan_SetHostedNetworkCapable(BOOL value)
-{
-    TARGET to[MAX_HANDLES];
-    STATE_CHANGE data;
-    int n = 0;
-    pthread_mutex_lock(&lock);
-    if (value && !capable)
-        n = change(HN_IDLE, REASON_INTERFACE_AVAILABLE, &data, to);
-    else if (!value && capable)
-        n = change(HN_UNAVAILABLE, REASON_INTERFACE_UNAVAILABLE, &data, to);
-    capable = value != 0;
-    pthread_mutex_unlock(&lock);
-    notify(to, n, CODE_STATE_CHANGE, &data, sizeof(data));
 }
 
 /* A station joins the active network and is authenticated. */
@@ -612,37 +584,3 @@ DWORD StubWlan_PeerJoin(const uint8_t *mac)
     return ERROR_SUCCESS;
 }
 
-/* A station leaves the active network. */
-DWORD StubWlan_PeerLeave(const uint8_t *mac)
-{
-    TARGET to[MAX_HANDLES];
-    PEER_STATE_CHANGE data;
-    DWORD i;
-    int n;
-    if (mac == NULL)
-        return ERROR_INVALID_PARAMETER;
-    pthread_mutex_lock(&lock);
-    if (state != HN_ACTIVE)
-    {
-        pthread_mutex_unlock(&lock);
-        return ERROR_INVALID_STATE;
-    }
-    for (i = 0; i < peerCount; i++)
-        if (memcmp(peers[i].mac, mac, 6) == 0)
-            break;
-    if (i == peerCount)
-    {
-        pthread_mutex_unlock(&lock);
-        return ERROR_INVALID_PARAMETER;
-    }
-    memset(&data, 0, sizeof(data));
-    data.oldState = peers[i];
-    memcpy(data.newState.mac, mac, 6);
-    data.reason = REASON_PEER_DEPARTED;
-    memmove(&peers[i], &peers[i + 1], (peerCount - i - 1) * sizeof(PEER_STATE));
-    peerCount--;
-    n = targets(to);
-    pthread_mutex_unlock(&lock);
-    notify(to, n, CODE_PEER_STATE_CHANGE, &data, sizeof(data));
-    return ERROR_SUCCESS;
-}

@@ -45,11 +45,6 @@ namespace Wcct.Tests.Awic
             }
         }
 
-        public bool WaitForExit(int milliseconds)
-        {
-            return _process.WaitForExit(milliseconds);
-        }
-
         public void Dispose()
         {
             if (!_process.HasExited)

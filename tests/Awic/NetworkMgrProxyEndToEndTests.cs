@@ -12,7 +12,7 @@ namespace Wcct.Tests.Awic
     public class NetworkMgrProxyEndToEndTests
     {
         [Fact]
-        public void The_network_page_proxy_gets_the_adapter_list_and_stops_the_manager()
+        public void The_network_page_proxy_gets_the_adapter_list()
         {
             var expected = NetworkInterface.GetAllNetworkInterfaces()
                 .Where(n => n.NetworkInterfaceType != NetworkInterfaceType.Loopback).Select(n => n.Name).ToArray();
@@ -20,7 +20,7 @@ namespace Wcct.Tests.Awic
             SynchronizationContext.SetSynchronizationContext(new InlineSynchronizationContext());
             try
             {
-                using (var awicMgr = new AwicProcess(Path.Combine("AWiC", "AWiCMgr.exe")))
+                using (new AwicProcess(Path.Combine("AWiC", "AWiCMgr.exe")))
                 {
                     var proxy = new NetworkMgrProxy();
                     try
@@ -30,10 +30,6 @@ namespace Wcct.Tests.Awic
                         Assert.True(SpinWait.SpinUntil(() => !proxy.NetworkList.Contains(stale), 10000));
                         Assert.Equal(expected, proxy.NetworkList.Select(a => a.Name));
                         Assert.All(proxy.NetworkList, a => Assert.Equal("On", a.RadioState));
-
-                        proxy.ExitAsync();
-                        Assert.True(awicMgr.WaitForExit(10000));
-                        Assert.True(SpinWait.SpinUntil(() => !proxy.IsAvailable, 10000));
                     }
                     finally
                     {

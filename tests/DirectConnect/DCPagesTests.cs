@@ -58,7 +58,6 @@ namespace Wcct.Tests.DirectConnect
                 page.ConnectUsingRandomPinCommand.Execute(null);
                 Assert.Equal(DCState.P2PConnecting, dc.State);
                 Assert.Same(peer, dc.GetP2PConnectingContext().RemoteDevice);
-                Assert.Equal(dc.GetP2PConnectingContext().Pin, page.Pin);
                 Assert.Matches("^[0-9]{8}$", page.Pin);
                 Assert.False(page.QuickConnectCommand.CanExecute(null));
 
@@ -66,7 +65,6 @@ namespace Wcct.Tests.DirectConnect
                 dc.GoTo(DCState.P2PEnabled);
                 page.QuickConnectCommand.Execute(null);
                 Assert.Equal(DCState.P2PConnecting, dc.State);
-                Assert.Null(dc.GetP2PConnectingContext().Pin);
             }
         }
     }

@@ -46,14 +46,5 @@ namespace Wcct.Tests.Infrastructure
                 Tuple.Create(Category.Error, "error")
             }, logger.Entries);
         }
-
-        [Fact]
-        public void WithoutALoggerNothingThrows()
-        {
-            ServiceKit.Configure();
-
-            Logging.Info("n={0}", 5);
-            Logging.Error("error");
-        }
     }
 }

@@ -108,20 +108,5 @@ namespace Wcct.Tests.Net
                 Assert.Null(peer.IPAddress);
             }
         }
-
-        [Fact]
-        public void ClosingTheStartingHandleEndsTheNetwork()
-        {
-            using (var watcher = Create())
-            {
-                var owner = Create();
-                owner.Start("DC-Test", Key, 5);
-                Assert.Equal(WlanHostedNetworkState.Active, watcher.Status.State);
-
-                owner.Dispose();
-
-                Assert.Equal(WlanHostedNetworkState.Idle, watcher.Status.State);
-            }
-        }
     }
 }

@@ -7,7 +7,6 @@ namespace Pritebex.Toolkit.Navigability
     /// The error of a navigation result when no valid request handler is registered under the
     /// requested id.
     /// </summary>
-    [Serializable]
     public class NavigationInvalidHandlerException : Exception
     {
         public NavigationInvalidHandlerException(string handlerId)
