@@ -1,9 +1,11 @@
+using System;
 using System.Collections;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Resources;
 using System.Text;
+using Wcct.WirelessConfiguration.Models;
 using Wcct.WirelessConfiguration.Services;
 using Xunit;
 
@@ -19,6 +21,15 @@ namespace Wcct.Tests.WirelessConfiguration
             var method = typeof(WirelessTool).GetMethod("GetAdapterBoardName", BindingFlags.NonPublic | BindingFlags.Static);
 
             Assert.Equal(board, method.Invoke(null, new object[] { description, "Pritebex" }));
+        }
+
+        /// <summary>A two-digit part, such as 10.0 or a minor of 18, still counts as 6.2 or later.</summary>
+        [Fact]
+        public void Windows8OrLaterIsReadFromTheVersionNumbers()
+        {
+            var version = Environment.OSVersion.Version;
+
+            Assert.Equal(version.Major > 6 || (version.Major == 6 && version.Minor >= 2), WiFiInformation.iswin8());
         }
 
         /// <summary>The shell's loader reads Localization/WirelessConfiguration.xaml from this assembly's resources.</summary>

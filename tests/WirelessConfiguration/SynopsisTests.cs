@@ -1,4 +1,6 @@
+using System.Collections.Generic;
 using System.Linq;
+using Pritebex.Toolkit;
 using Wcct.WirelessConfiguration.Models;
 using Xunit;
 
@@ -74,6 +76,21 @@ namespace Wcct.Tests.WirelessConfiguration
             var noPermission = ReadyForRadioAction();
             noPermission.HasPermissionForRadio = false;
             Assert.False(noPermission.IsCanRadioAction);
+        }
+
+        [Fact]
+        public void HardwareSwitchReRaisesTheRadioActionAndTheButtons()
+        {
+            var synopsis = ReadyForRadioAction();
+            synopsis.RadioOffCommand = new DelegateCommand<object>(o => { }, o => synopsis.IsCanRadioAction);
+            var raised = new List<string>();
+            synopsis.PropertyChanged += (o, e) => raised.Add(e.PropertyName);
+            synopsis.RadioOffCommand.CanExecuteChanged += (o, e) => raised.Add("RadioOffCommand");
+
+            synopsis.HardwareStatus = DCRadioState.DC_Radio_Off;
+
+            Assert.Contains("IsCanRadioAction", raised);
+            Assert.Contains("RadioOffCommand", raised);
         }
 
         [Theory]

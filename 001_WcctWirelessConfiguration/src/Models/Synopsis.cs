@@ -494,6 +494,10 @@ namespace Wcct.WirelessConfiguration.Models
                     _hardwareStatus = value;
                     base.RaisePropertyChanged("HardwareStatus");
                     base.RaisePropertyChanged("IsRadioOn");
+                    // IsRadioBtnEnable follows the hardware state, so the radio action and the
+                    // commands' availability change with it.
+                    this.RaiseBtn();
+                    base.RaisePropertyChanged("IsCanRadioAction");
                 }
             }
         }

@@ -70,12 +70,12 @@ namespace Wcct.WirelessConfiguration.Models
             }
         }
         /// <summary>
-        /// Compares version text, not numbers: "6.2.9200" sorts after "6.2" so it passes, and
+        /// Compares version numbers: "6.2.9200" and "10.0" come after 6.2 so they pass, and
         /// "6.1.7601" does not.
         /// </summary>
         public static bool iswin8()
         {
-             return string.Compare(Environment.OSVersion.Version.ToString(), "6.2") > 0;
+             return Environment.OSVersion.Version > new Version(6, 2);
         }
         public string DriverVersion
         {

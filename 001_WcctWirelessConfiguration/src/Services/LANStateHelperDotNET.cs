@@ -148,20 +148,21 @@ namespace Wcct.WirelessConfiguration.Services
         private bool IsPCICard(NetworkInterface adapter)
         {
             string RegistryPath = @"SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}\" + adapter.Id + @"\Connection";
-            Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryPath, false);
-
-            if (baseKey != null)
+            using (Microsoft.Win32.RegistryKey baseKey = Microsoft.Win32.Registry.LocalMachine.OpenSubKey(RegistryPath, false))
             {
-                string PNPInstanceID = baseKey.GetValue("PnpInstanceID", "").ToString();
-                int MediaSubType = Convert.ToInt32(baseKey.GetValue("MediaSubType", 0));
-                if (PNPInstanceID.Length > 3 &&
-                PNPInstanceID.Substring(0, 3) == "PCI")
+                if (baseKey != null)
                 {
-                    return true;
-                }
-                else
-                {
-                    return false;
+                    string PNPInstanceID = baseKey.GetValue("PnpInstanceID", "").ToString();
+                    int MediaSubType = Convert.ToInt32(baseKey.GetValue("MediaSubType", 0));
+                    if (PNPInstanceID.Length > 3 &&
+                    PNPInstanceID.Substring(0, 3) == "PCI")
+                    {
+                        return true;
+                    }
+                    else
+                    {
+                        return false;
+                    }
                 }
             }
             return false;

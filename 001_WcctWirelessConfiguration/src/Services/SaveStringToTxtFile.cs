@@ -15,9 +15,9 @@ namespace Wcct.WirelessConfiguration.Services
         public static void save(string data)
         {
             string fileName = null;
-            // An ordinal string compare, not a numeric one: for example "6.1.7601.0" sorts below
-            // "6.2", while "10.0.x" also sorts below and takes the Forms dialog branch.
-            if (string.Compare(Environment.OSVersion.Version.ToString(), "6.2") > 0)
+            // A numeric version compare: for example "6.1.7601.0" is below 6.2 and takes the Forms
+            // dialog branch, while "10.0.x" is above.
+            if (Environment.OSVersion.Version > new Version(6, 2))
             {
                 fileName = GetFilePathWin8();
             }

@@ -14,6 +14,8 @@ namespace Wcct.WirelessConfiguration.Services
         private const string AWICMGR_GUID = "{DDF41B6D-2229-488e-BE54-D88ACAD7259D}";
 
         private bool IsExitingOrDisconnecting = false;
+
+        private bool IsExiting = false;
         
         private object LockAccessIsExitingOrDisconnecting = new object();
 
@@ -68,7 +70,10 @@ namespace Wcct.WirelessConfiguration.Services
             {
                 case SessionSwitchReason.ConsoleConnect:
                 case SessionSwitchReason.RemoteConnect:
-                    this.IsExitingOrDisconnecting = false;
+                    lock (LockAccessIsExitingOrDisconnecting)
+                    {
+                        this.IsExitingOrDisconnecting = this.IsExiting;
+                    }
                     Logging.Info("StartStopAwic SessionSwitchReason.ConsoleConnect");
                     System.Threading.ThreadPool.QueueUserWorkItem(SessionStartAwic);
 
@@ -112,11 +117,11 @@ namespace Wcct.WirelessConfiguration.Services
                          eventForStartAwic.Set();
                         ValidateMutexAndStart(AWICDIAG_GUID, awicDiagPath, awicDiagImage);
                         ValidateMutexAndStart(AWICMGR_GUID, awicMgrPath, awicMgrImage);
-                        Thread.Sleep(5000);
 
                     }
                    
                 }
+                Thread.Sleep(5000);
                 
             }
             eventForStartAwic.Close();
@@ -219,6 +224,7 @@ namespace Wcct.WirelessConfiguration.Services
 
             lock (LockAccessIsExitingOrDisconnecting)
             {
+                this.IsExiting = true;
                 this.IsExitingOrDisconnecting = true;
             }
         }

@@ -77,8 +77,8 @@ namespace Wcct.WirelessConfiguration.Services
 
         void OnApplicationDisposing(object sender, EventArgs e)
         {
-            // Closing the event first means a pending UpdateRadioDelay wait fails or a later
-            // RadioAction skips the reset, since both test for null.
+            // Closing the event first means a later UpdateRadioDelay wait ends without asking,
+            // and a later RadioAction skips the reset, since both test for null.
             _radioUpdateEvent.Close();
             _radioUpdateEvent = null;
             if (ProcessHanlde.GetIsProcessSessionActive())
@@ -402,11 +402,21 @@ namespace Wcct.WirelessConfiguration.Services
 
         private void UpdateRadioDelay(object o)
         {
-            if (_radioUpdateEvent != null)
+            // One read of the field, as disposal may null it between the check and the wait.
+            ManualResetEvent radioUpdateEvent = _radioUpdateEvent;
+            if (radioUpdateEvent != null)
             {
                 // Blocks a pool thread for up to 10 seconds; on timeout the radio status is asked
-                // for again.
-                bool waitResult = _radioUpdateEvent.WaitOne(10000);
+                // for again. An event closed by disposal ends the wait without asking.
+                bool waitResult;
+                try
+                {
+                    waitResult = radioUpdateEvent.WaitOne(10000);
+                }
+                catch (ObjectDisposedException)
+                {
+                    return;
+                }
                 Logging.Info("UpdateRadioDelay waitResult=" + waitResult.ToString());
                 if (!waitResult)
                 {

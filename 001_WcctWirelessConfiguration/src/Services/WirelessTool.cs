@@ -172,15 +172,17 @@ namespace Wcct.WirelessConfiguration.Services
                 RegistryKey subLocalKey = Registry.LocalMachine;
                 using (RegistryKey regKey = subLocalKey.OpenSubKey(registryBasePath, false))
                 {
-                    RegistryKey subKey = regKey.OpenSubKey(index, false);
-                    object objValue = subKey.GetValue(valueName);
-                    if (objValue != null)
+                    using (RegistryKey subKey = regKey.OpenSubKey(index, false))
                     {
-                        tmp = objValue.ToString();
-                    }
-                    else
-                    {
-                        tmp = string.Empty;
+                        object objValue = subKey.GetValue(valueName);
+                        if (objValue != null)
+                        {
+                            tmp = objValue.ToString();
+                        }
+                        else
+                        {
+                            tmp = string.Empty;
+                        }
                     }
                 }
             }

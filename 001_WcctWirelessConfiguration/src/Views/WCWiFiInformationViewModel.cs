@@ -110,10 +110,6 @@ namespace Wcct.WirelessConfiguration.Views
 
             _configProxy = ServiceLocator.GetInstance<IWirelessConfigurationProxy>();
             _configProxy.WiFiInfor = new WiFiInformation();
-
-            // A static event, so the system keeps a reference to this instance; the handler is
-            // never removed in this class.
-            Microsoft.Win32.SystemEvents.SessionSwitch += new Microsoft.Win32.SessionSwitchEventHandler(SystemEvents_SessionSwitch);
         }
 
         /// <summary>
@@ -245,6 +241,9 @@ namespace Wcct.WirelessConfiguration.Views
             isStayThisModel = true;
 
             _configProxy.IsAvailbleChanged += Proxy_IsAvailbleChanged;
+            // A static event, so the system keeps a reference to this instance until
+            // OnNavigatedFrom removes the handler.
+            Microsoft.Win32.SystemEvents.SessionSwitch += new Microsoft.Win32.SessionSwitchEventHandler(SystemEvents_SessionSwitch);
 
             createTimer();
 
@@ -275,6 +274,7 @@ namespace Wcct.WirelessConfiguration.Views
             }
 
             _configProxy.IsAvailbleChanged -= Proxy_IsAvailbleChanged;
+            Microsoft.Win32.SystemEvents.SessionSwitch -= new Microsoft.Win32.SessionSwitchEventHandler(SystemEvents_SessionSwitch);
         }
 
         #endregion
