@@ -53,11 +53,8 @@ namespace Pritebex.Toolkit.Behaviors
         /// </summary>
         /// <param name="obj">Object of which to set the <see cref="NavigateUriProperty" /> value.</param>
         /// <param name="value"><see cref="NavigateUriProperty" /> value for <paramref name="obj"/>.</param>
-        public static void SetNavigateUri(DependencyObject obj, string value)
+        public static void SetNavigateUri(DependencyObject obj, Uri value)
         {
-            // The stored value is a string, but the property is typed as Uri, so setting it from
-            // code fails type validation; a XAML value goes through the Uri type converter on the
-            // getter instead.
             obj.SetValue(ButtonBehavior.NavigateUriProperty, value);
         }
 
@@ -106,20 +103,21 @@ namespace Pritebex.Toolkit.Behaviors
                 }
                 else
                 {
-                    // Each non-null change adds another handler without removing the previous one,
-                    // so changing from one non-null Uri to another makes a single click navigate
-                    // more than once. The Uri itself is read again at click time, so every
-                    // navigation goes to the newest value.
+                    // The previous handler is removed first, so changing from one non-null Uri to
+                    // another keeps a single handler. The Uri itself is read again at click time,
+                    // so every navigation goes to the newest value.
+                    eventInfo.RemoveEventHandler(d,
+                        new RoutedEventHandler(ButtonBehavior.NavigateOnButtonClick));
                     eventInfo.AddEventHandler(d,
                         new RoutedEventHandler(ButtonBehavior.NavigateOnButtonClick));
 
                     if (toggleButton != null)
                     {
-                        // An existing behavior is reused, so its Context keeps the Uri captured
-                        // when it was first created. A later Uri change still navigates to the new
-                        // address, but the checked state follows the first one.
+                        // An existing behavior is reused, so its Context is taken from the new
+                        // Uri and the checked state follows the new address.
                         ButtonBehavior.ToggleNavigateUriBehavior behavior =
                             ButtonBehavior.GetOrCreateToggleNavigateUriBehavior(toggleButton);
+                        behavior.UpdateContext((Uri)e.NewValue);
 
                         // This runs the first journal lookup right away, so IsChecked is correct
                         // even before the button raises Loaded.
@@ -159,8 +157,8 @@ namespace Pritebex.Toolkit.Behaviors
                 :
             base(toggleButton)
             {
-                // The Context is fixed from the Uri set at construction and is not refreshed when
-                // NavigateUri changes later.
+                // The Context is taken from the Uri set at construction and is refreshed by
+                // UpdateContext when NavigateUri changes later.
                 this.Context = new NavigationContext(
                     ButtonBehavior.GetNavigateUri(toggleButton));
             }
@@ -172,6 +170,16 @@ namespace Pritebex.Toolkit.Behaviors
             /// The navigation.
             /// </value>
             public NavigationContext Context { get; private set; }
+
+            /// <summary>
+            /// Takes <paramref name="uri"/> as the context and recomputes the checked state.
+            /// </summary>
+            /// <param name="uri">The new navigate URI.</param>
+            public void UpdateContext(Uri uri)
+            {
+                this.Context = new NavigationContext(uri);
+                this.OnJournalEntriesChanged();
+            }
 
             /// <summary>
             /// Updates the journal.

@@ -134,9 +134,9 @@ namespace Pritebex.Toolkit.Behaviors
 
             Point ptCurrMouse = UIHelper.GetMousePosition(listView);
             Vector ptDiff = ptCurrMouse - _ptMouseDown.Value;
-            // A drag starts only when the squared distance from the press is from 1 to 4, i.e. a
-            // move of 1 to 2 units; e.g. (1,1) has 2 and starts, (3,0) has 9 and is ignored.
-            if (ptDiff.LengthSquared < 1.0 || ptDiff.LengthSquared > 4.0) {
+            // A drag starts once the squared distance from the press is at least 1, i.e. a move of
+            // at least 1 unit; e.g. (0.5,0.5) has 0.5 and is ignored, (1,1) and (3,0) start.
+            if (ptDiff.LengthSquared < 1.0) {
                 return;
             }
 
@@ -157,7 +157,7 @@ namespace Pritebex.Toolkit.Behaviors
             // drag operation has finished.
             if (DragDrop.DoDragDrop(listView, itemUnderDrag, allowedEffects) != DragDropEffects.None) {
                 // The data was dropped so select it in the list it was originally dragged from.
-                listView.SelectedItem = itemUnderDrag;
+                listView.SelectedItem = listView.ItemContainerGenerator.ItemFromContainer(itemUnderDrag);
             }
             DragDropItem.SetIsBeingDragged(itemUnderDrag, false);
 

@@ -27,9 +27,8 @@ namespace Pritebex.Toolkit.Behaviors
             if (control != null)
             {
                 var behaviour = GetOrCreateMergeResourcesBehavior(control);
-                // The property holds ids separated by ';'. Setting it to null throws
-                // NullReferenceException on Split.
-                var ids = ((string)e.NewValue).Split(new[] { ';' });
+                // The property holds ids separated by ';'. A null value is read as no ids.
+                var ids = ((string)e.NewValue ?? string.Empty).Split(new[] { ';' });
                 behaviour.MergeLocalizationResources(ids);
                 // The flow direction comes from the loader and is set again on every change.
                 behaviour.UpdateFlowDirection();
@@ -248,8 +247,8 @@ namespace Pritebex.Toolkit.Behaviors
         {
             var control = (FrameworkElement)sender;
             var localizations = ResourcesBehavior.GetL10N(control);
-            // A null L10N value throws NullReferenceException on Split.
-            var ids = localizations.Split(new[] { ';' });
+            // A null L10N value is read as no ids.
+            var ids = (localizations ?? string.Empty).Split(new[] { ';' });
             MergeLocalizationResources(ids);
 
             control.Loaded -= OnTargetControlLoaded;

@@ -95,6 +95,12 @@ namespace Pritebex.Toolkit.Behaviors
 				}
 
 				window.SourceInitialized += OnWindowSourceInitialized;
+				// A window that already has its handle raises no further SourceInitialized, so the
+				// hook is added now.
+				if (new WindowInteropHelper(window).Handle != IntPtr.Zero)
+				{
+					OnWindowSourceInitialized(window, EventArgs.Empty);
+				}
 			}
 
 			private void OnWindowSourceInitialized(object sender, EventArgs e)
@@ -184,8 +190,9 @@ namespace Pritebex.Toolkit.Behaviors
 			{
 				if (_hwndSource != null)
 				{
+					// The source belongs to the window, so only the hook is removed; disposing it
+					// would destroy a window that is still open.
 					_hwndSource.RemoveHook(WndProc);
-					_hwndSource.Dispose();
 					_hwndSource = null;
 				}
 			}
@@ -580,6 +587,7 @@ namespace Pritebex.Toolkit.Behaviors
 				}
 				else
 				{
+					border.Loaded -= Win7ExtendedAeroArea_Loaded;
 					Window window = UIHelper.FindVisualParent<Window>(border);
 					if (window != null)
 					{

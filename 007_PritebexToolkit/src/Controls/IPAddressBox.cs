@@ -27,6 +27,7 @@ namespace Pritebex.Toolkit.Controls
         #endregion
 
         private TextBox[] _textBoxs;
+        private bool _isWritingAddress;
 
         private static DependencyProperty FirstInitialize()
         {
@@ -56,8 +57,9 @@ namespace Pritebex.Toolkit.Controls
         protected override void OnGotFocus(RoutedEventArgs e)
         {
             base.OnGotFocus(e);
-            // Focus on the control is forwarded to the first octet.
-            if (_textBoxs != null && _textBoxs.Length > 0)
+            // Focus on the control itself is forwarded to the first octet. Focus that bubbles up
+            // from an octet box stays there.
+            if (e.OriginalSource == this && _textBoxs != null && _textBoxs.Length > 0)
             {
                 _textBoxs[0].Focus();
             }
@@ -147,7 +149,8 @@ namespace Pritebex.Toolkit.Controls
                 textBox.SelectAll();
             }
 
-            // Runs after every edit, including the rewrites above.
+            // Runs after every edit, including the rewrites above, except while OnAddressChanged
+            // writes the boxes.
             UpdateAddress();
         }
 
@@ -218,15 +221,19 @@ namespace Pritebex.Toolkit.Controls
 
         private void OnAddressChanged(IPAddress newAddress)
         {
-            // Only 4-byte (IPv4) addresses are shown, and nothing happens before the template is
-            // applied. Each write raises TextChanged and so calls UpdateAddress.
-            byte[] bytes = newAddress.GetAddressBytes();
+            // Only 4-byte (IPv4) addresses are shown, and nothing happens for a null address or
+            // before the template is applied. UpdateAddress is held back while the boxes are
+            // written, so no mixed address is assigned, and runs once after the last write.
+            byte[] bytes = (newAddress != null) ? newAddress.GetAddressBytes() : new byte[0];
             if (bytes.Length == 4 && _textBoxs != null)
             {
+                _isWritingAddress = true;
                 _textBoxs[0].Text = bytes[0].ToString();
                 _textBoxs[1].Text = bytes[1].ToString();
                 _textBoxs[2].Text = bytes[2].ToString();
                 _textBoxs[3].Text = bytes[3].ToString();
+                _isWritingAddress = false;
+                UpdateAddress();
             }
         }
 
@@ -244,6 +251,11 @@ namespace Pritebex.Toolkit.Controls
         {
             // Address is assigned only when the four boxes joined with dots parse. Otherwise it
             // keeps its last value.
+            if (_isWritingAddress)
+            {
+                return;
+            }
+
             IPAddress address = null;
             var splits = new string[_textBoxs.Length];
             for (int i = splits.Length - 1; i >= 0; i--)

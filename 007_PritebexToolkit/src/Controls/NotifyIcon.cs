@@ -79,7 +79,13 @@ namespace Pritebex.Toolkit.Controls
 
         private void UpdateIcon(DependencyPropertyChangedEventArgs e)
         {
+            System.Drawing.Icon oldIcon = _notifyIcon.Icon;
             _notifyIcon.Icon = GetDrawingIcon((ImageSource)e.NewValue);
+            // An icon that is not held by the cache is used nowhere else, so its handle is freed.
+            if (oldIcon != null && !_iconCache.Any(c => c.Icon == oldIcon))
+            {
+                oldIcon.Dispose();
+            }
         }
 
         /// <summary>
@@ -118,8 +124,10 @@ namespace Pritebex.Toolkit.Controls
             else
             {
                 var sri = Application.GetResourceStream(uri);
-                System.IO.Stream iconStrearm = sri.Stream;
-                drawingIcon = new System.Drawing.Icon(iconStrearm);
+                using (System.IO.Stream iconStrearm = sri.Stream)
+                {
+                    drawingIcon = new System.Drawing.Icon(iconStrearm);
+                }
             }
 
             // A limit of zero or less means nothing is cached and every change loads a new icon.
@@ -488,6 +496,13 @@ namespace Pritebex.Toolkit.Controls
                     _notifyIcon.Icon.Dispose();
                     _notifyIcon.Icon = null;
                 }
+
+                // Cached icons other than the current one hold native handles too.
+                foreach (CachedIconEntry entry in _iconCache)
+                {
+                    entry.Icon.Dispose();
+                }
+                _iconCache.Clear();
 
                 _notifyIcon.Dispose();
                 _notifyIcon = null;

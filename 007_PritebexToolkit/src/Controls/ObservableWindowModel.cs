@@ -14,6 +14,11 @@ namespace Pritebex.Toolkit.Controls
 
         private readonly WeakDelegateManager WeakDelegateManager = new WeakDelegateManager();
 
+        /// <summary>
+        /// Closed has the same delegate type as Disposing, so its handlers are kept apart.
+        /// </summary>
+        private readonly WeakDelegateManager ClosedDelegateManager = new WeakDelegateManager();
+
         private bool _isClosing;
 
         public Window View
@@ -60,8 +65,16 @@ namespace Pritebex.Toolkit.Controls
 
         protected virtual void OnViewClosing(object sender, CancelEventArgs e)
         {
-            // Disposing fires on every window Closing event, even when a later handler cancels the
-            // close.
+            // A close that did not come through Close(), such as the title bar button, is gated
+            // by the Closing handlers first.
+            if (!_isClosing && !TryClose())
+            {
+                e.Cancel = true;
+                return;
+            }
+
+            // Disposing fires on every window Closing event the handlers agreed to, even when a
+            // later window handler cancels the close.
             RaiseDisposing();
         }
 
@@ -69,6 +82,7 @@ namespace Pritebex.Toolkit.Controls
         {
             // Once the window has closed, this unhooks its events and releases it.
             View = null;
+            RaiseClosed();
         }
 
         public event CancelEventHandler Closing
@@ -99,11 +113,11 @@ namespace Pritebex.Toolkit.Controls
         {
             add
             {
-                WeakDelegateManager.Add(value);
+                ClosedDelegateManager.Add(value);
             }
             remove
             {
-                WeakDelegateManager.Remove(value);
+                ClosedDelegateManager.Remove(value);
             }
         }
 
@@ -112,6 +126,14 @@ namespace Pritebex.Toolkit.Controls
             foreach (var disposing in WeakDelegateManager.Enumerate<EventHandler>())
             {
                 disposing(this, EventArgs.Empty);
+            }
+        }
+
+        private void RaiseClosed()
+        {
+            foreach (var closed in ClosedDelegateManager.Enumerate<EventHandler>())
+            {
+                closed(this, EventArgs.Empty);
             }
         }
 
@@ -139,8 +161,8 @@ namespace Pritebex.Toolkit.Controls
         }
 
         /// <summary>
-        /// The _isClosing flag blocks reentry while the Closing handlers run; it is reset only when
-        /// a handler cancels.
+        /// The _isClosing flag blocks reentry while the Closing handlers and the window's close
+        /// run; it is reset once they return, whether the close went through or was cancelled.
         /// </summary>
         public void Close()
         {
@@ -161,10 +183,8 @@ namespace Pritebex.Toolkit.Controls
                     view.Close();
                 }
             }
-            else
-            {
-                _isClosing = false;
-            }
+
+            _isClosing = false;
         }
     }
 }

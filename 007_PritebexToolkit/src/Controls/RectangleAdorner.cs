@@ -21,6 +21,7 @@ namespace Pritebex.Toolkit.Controls {
 			rectangle.Height = size.Height;
 			rectangle.IsHitTestVisible = false;
 			_child = rectangle;
+			AddVisualChild(_child);
 		}
 
 		public override GeneralTransform GetDesiredTransform(GeneralTransform transform) {

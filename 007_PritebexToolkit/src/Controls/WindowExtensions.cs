@@ -93,8 +93,8 @@ namespace Pritebex.Toolkit.Controls {
 			var bounds = SystemParameters.WorkArea;
 			// With the Aero border on, the window is kept 10 px from the work-area edge.
 			var delta = WindowBehavior.GetIsAeroBorderEnabled(window) ? 10 : 0;
-			var top = bounds.Height - window.ActualHeight - delta;
-			var left = bounds.Width - window.ActualWidth - delta;
+			var top = bounds.Bottom - window.ActualHeight - delta;
+			var left = bounds.Right - window.ActualWidth - delta;
 
 			// The window is centered on the point but clamped to the right edge. For example,
 			// X=1900, width 300, work area 1920 gives min(1750, 1620) = 1620.
