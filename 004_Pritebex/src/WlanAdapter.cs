@@ -122,10 +122,13 @@ internal partial class WlanAdapter : PritebexDevice
             location += m_intfGuid.ToString();
             s = new FileStream(location, FileMode.Open, FileAccess.Read, FileShare.ReadWrite);
 
-            // Reads at most 5000 bytes in one Read call; the whole buffer goes to Unprotect, not
-            // only the count that was read.
-            Byte [] dataStream = new Byte[5000];
-            int bytes = s.Read(dataStream, 0, 5000);
+            // Reads the whole file, over as many Read calls as it takes; only the bytes that were
+            // read go to Unprotect.
+            Byte [] dataStream = new Byte[s.Length];
+            int bytes = 0, n;
+            while ((bytes < dataStream.Length) && ((n = s.Read(dataStream, bytes, dataStream.Length - bytes)) > 0))
+                bytes += n;
+            Array.Resize(ref dataStream, bytes);
 
             // The interface GUID bytes act as the extra entropy, so a profile only unprotects for
             // the same interface and the same Windows user.
@@ -198,8 +201,8 @@ internal partial class WlanAdapter : PritebexDevice
         foreach (NetworkInterface intf in intfAll)
         {
             // Matches on the description or on the GUID in braced "B" format, e.g.
-            // "{xxxxxxxx-...}". The first match wins.
-            if ((intf.Description == m_intfDesc) || (intf.Id == m_intfGuid.ToString("B")))
+            // "{xxxxxxxx-...}", in either letter case. The first match wins.
+            if ((intf.Description == m_intfDesc) || string.Equals(intf.Id, m_intfGuid.ToString("B"), StringComparison.OrdinalIgnoreCase))
             {
                 m_mac = intf.GetPhysicalAddress();
                 found = true;

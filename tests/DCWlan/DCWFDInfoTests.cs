@@ -64,6 +64,17 @@ namespace Wcct.Tests.DCWlan
         }
 
         [Fact]
+        public void SessionInfo_NoneAddressesAreWrittenAsZeros()
+        {
+            var session = new DCWFDSessionInfo();
+            session.AddDeviceInfoDescriptor(new DCWFDDeviceInfoDescriptor());
+
+            var expected = new byte[24];
+            expected[0] = 23;
+            Assert.Equal(expected, session.ToByteArray());
+        }
+
+        [Fact]
         public void UnknownId_IsSkippedByItsLength()
         {
             var unknown = new byte[] { 0x20, 0x00, 0x02, 0x00, 0x00 };

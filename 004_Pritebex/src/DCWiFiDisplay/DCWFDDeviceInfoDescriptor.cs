@@ -114,8 +114,9 @@ namespace Pritebex.DCWiFiDisplay{
         }
 
         /// <summary>
-        /// Writes fields in the same order they are read; a null field is written as zeros so the
-        /// later offsets keep their place.
+        /// Writes fields in the same order they are read; a null field, or an address that is not
+        /// 6 bytes long such as PhysicalAddress.None, is written as zeros so the later offsets keep
+        /// their place.
         /// </summary>
         internal override byte[] ToByteArray()
         {
@@ -133,7 +134,7 @@ namespace Pritebex.DCWiFiDisplay{
 
             // The device address is copied through the coupledSinkMAC buffer, which is reused for
             // the real coupled sink address further down.
-            if (this.deviceAddress != null)
+            if (this.deviceAddress != null && this.deviceAddress.GetAddressBytes().Length == 6)
             {
                 coupledSinkMAC = this.deviceAddress.GetAddressBytes();
                 ret[iter] = coupledSinkMAC[0]; iter++;
@@ -153,7 +154,7 @@ namespace Pritebex.DCWiFiDisplay{
                 ret[iter] = 0x0; iter++;
             }
 
-            if (this.associatedBSSID != null)
+            if (this.associatedBSSID != null && this.associatedBSSID.GetAddressBytes().Length == 6)
             {
                 hostBSSID = this.associatedBSSID.GetAddressBytes();
                 ret[iter] = hostBSSID[0]; iter++;
@@ -202,7 +203,7 @@ namespace Pritebex.DCWiFiDisplay{
                 ret[iter] = 0x0; iter++;
             }
 
-            if (this.coupledSinkAddress != null)
+            if (this.coupledSinkAddress != null && this.coupledSinkAddress.GetAddressBytes().Length == 6)
             {
                 coupledSinkMAC = this.coupledSinkAddress.GetAddressBytes();
                 ret[iter] = coupledSinkMAC[0]; iter++;
@@ -214,6 +215,8 @@ namespace Pritebex.DCWiFiDisplay{
             }
             else
             {
+                ret[iter] = 0x0; iter++;
+                ret[iter] = 0x0; iter++;
                 ret[iter] = 0x0; iter++;
                 ret[iter] = 0x0; iter++;
                 ret[iter] = 0x0; iter++;

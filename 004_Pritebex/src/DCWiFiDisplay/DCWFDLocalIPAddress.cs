@@ -29,6 +29,13 @@ namespace Pritebex.DCWiFiDisplay
       if (!base.InitObjectFromByteArray(displayIEs, start, len))
         return (false);
 
+      // A body shorter than the 5 bytes read below is not read past; the element is reset instead.
+      if (len < 5)
+      {
+        Reset();
+        return (false);
+      }
+
 	  	// The version byte comes first and is stored without being checked.
 	  	Version = displayIEs[start++];
       

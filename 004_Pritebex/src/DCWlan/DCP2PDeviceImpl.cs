@@ -49,7 +49,7 @@ namespace Pritebex.DCWlan
 		public DCP2PDeviceImpl(string description)
 		{
 			// When p2p_dev_addr is missing or badly formed, the parse exception is swallowed and
-			// the address stays null.
+			// the address is PhysicalAddress.None, so Equals and GetHashCode still work.
 			string s = null;
 			Exception e = null;
             s = Utils.SubStringNameValuePair(description, "p2p_dev_addr", '=');
@@ -64,6 +64,7 @@ namespace Pritebex.DCWlan
 			{
 				e = ex;
 			    _ = e.Message;
+				_p2pDevAddr = PhysicalAddress.None;
 			}
             _name = Utils.SubStringNameValuePair(description, "name", '=');
 
@@ -408,7 +409,7 @@ namespace Pritebex.DCWlan
 
 		public override int GetHashCode()
 		{
-			// A null device address, for example after a failed parse, throws here.
+			// A null device address throws here; a failed parse leaves PhysicalAddress.None instead.
 			int ret = _p2pDevAddr.GetHashCode();
 			return ret;
 		}
