@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using System.Threading;
 using Pritebex.Net;
@@ -85,6 +86,22 @@ namespace Wcct.Tests.Net
                 var binary = network.SecondaryKey;
                 Assert.Equal(Key, binary.KeyData);
                 Assert.False(binary.IsPassphrase);
+            }
+        }
+
+        [Fact]
+        public void KeysSetThroughEitherClientOverloadComeBackWhole()
+        {
+            using (var network = Create())
+            {
+                // Start sends only binary keys through the string overload; a passphrase is set on the client itself.
+                object client = typeof(WlanHostedNetwork).GetField("_client", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(network);
+                client.GetType().GetMethod("SetHostedNetworkSecondaryKey", new[] { typeof(string), typeof(bool), typeof(bool) })
+                    .Invoke(client, new object[] { "password1", true, true });
+                Assert.Equal("password1", network.SecondaryKey.KeyData);
+
+                network.SecondaryKey = new WlanHostedNetworkSecondaryKey(Key, false, true);
+                Assert.Equal(Key, network.SecondaryKey.KeyData);
             }
         }
 

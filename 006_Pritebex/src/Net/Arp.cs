@@ -63,9 +63,9 @@ namespace Pritebex.Net
                             }
                             if (j == 7)
                             {
-                                // Leaves only the inner loop; later interfaces can still overwrite
+                                // Ends the whole search, so later interfaces cannot overwrite
                                 // hostip.
-                                break;
+                                return hostip;
                             }
                         }
                     }

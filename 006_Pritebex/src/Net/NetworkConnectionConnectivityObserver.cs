@@ -30,7 +30,8 @@ namespace Pritebex.Net
 
         public NetworkConnectionConnectivityObserver(Guid adapterId)
         {
-            _synchronizationContext = SynchronizationContext.Current;
+            // A thread without a context gets the default one, which posts to the thread pool.
+            _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
 
             AdapterId = adapterId;
 
@@ -99,6 +100,9 @@ namespace Pritebex.Net
         {
             ManualResetEvent started = (ManualResetEvent)parameter;
             _networkListManagerContext = SynchronizationContext.Current;
+            // Creates this thread's dispatcher before any event can arrive, so Dispatcher.FromThread
+            // finds it for events and a Dispose that come before Dispatcher.Run is entered.
+            _ = Dispatcher.CurrentDispatcher;
 
             _networkListManager = new NetworkListManagerClass();
             NetworkEventsSink.Advise(_networkListManager, new NetworkEventsSink(OnNetworkManagerNetworkAdded, OnNetworkManagerNetworkDeleted, (id, c) => { OnNetworkManagerNetworkConnectivityChanged(id, c); OnNetworkManagerNetworkConnectivityChanged2(id, c); }));
@@ -120,27 +124,33 @@ namespace Pritebex.Net
         {
             foreach (INetwork network in _networkListManager.GetNetworks(NLM_ENUM_NETWORK.NLM_ENUM_NETWORK_ALL))
             {
-                foreach (INetworkConnection connection in network.GetNetworkConnections())
+                // The finally block also runs when the caller leaves the loop early.
+                try
                 {
-                    if (this.AdapterId == Guid.Empty)
+                    foreach (INetworkConnection connection in network.GetNetworkConnections())
                     {
-                        yield return connection;
-                    }
-                    else
-                    {
-                        if (connection.GetAdapterId() == this.AdapterId)
+                        if (this.AdapterId == Guid.Empty)
                         {
                             yield return connection;
                         }
-                        else 
+                        else
                         {
-                            Marshal.ReleaseComObject(connection);
-                        }
+                            if (connection.GetAdapterId() == this.AdapterId)
+                            {
+                                yield return connection;
+                            }
+                            else 
+                            {
+                                Marshal.ReleaseComObject(connection);
+                            }
 
+                        }
                     }
                 }
-
-                Marshal.ReleaseComObject(network);
+                finally
+                {
+                    Marshal.ReleaseComObject(network);
+                }
             }
         }
 
@@ -169,6 +179,7 @@ namespace Pritebex.Net
                     if ((connectionConnectivity & (int)(NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV4_INTERNET | NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV6_INTERNET)) > 0)
                     {
                         isConnectedToInternet = true;
+                        Marshal.ReleaseComObject(networkConnection);
                         break;
                     }
                     else if ((connectionConnectivity & (int)(NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV4_LOCALNETWORK | NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV6_LOCALNETWORK)) > 0)
@@ -183,6 +194,8 @@ namespace Pritebex.Net
                             ((networkConnectivity & (int)(NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV6_INTERNET)) > 0 && (connectionConnectivity & (int)(NLM_CONNECTIVITY.NLM_CONNECTIVITY_IPV6_LOCALNETWORK)) > 0))
                         {
                             isConnectedToInternet = true;
+                            Marshal.ReleaseComObject(network);
+                            Marshal.ReleaseComObject(networkConnection);
                             break;
                         }
 

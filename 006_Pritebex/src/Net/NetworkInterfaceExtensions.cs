@@ -28,8 +28,7 @@ namespace Pritebex.Net
         public static bool GetIsPCIDevice(this NetworkInterface adapter)
         {
             bool returnValue = false;
-            // Reads from the current control set, whereas the media subtype lookup below reads
-            // ControlSet001.
+            // Reads from the current control set, as the media subtype lookup below does.
             string keyAddr = "SYSTEM\\CurrentControlSet\\Control\\Network\\{4D36E972-E325-11CE-BFC1-08002BE10318}\\" + adapter.Id + "\\Connection";
             RegistryKey Key = Registry.LocalMachine.OpenSubKey(keyAddr, false);
             if (Key != null)
@@ -93,7 +92,7 @@ namespace Pritebex.Net
             // Unboxing to int throws if the stored value is not a DWORD.
             return (int)value;
         }
-        const string NETWORK_INTERFACE_PATH = @"HKEY_LOCAL_MACHINE\SYSTEM\ControlSet001\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}";
+        const string NETWORK_INTERFACE_PATH = @"HKEY_LOCAL_MACHINE\SYSTEM\CurrentControlSet\Control\Network\{4D36E972-E325-11CE-BFC1-08002BE10318}";
 
         const int MEDIA_SUB_TYPE_BLUETOOTH_DEVICE = 7;
     }

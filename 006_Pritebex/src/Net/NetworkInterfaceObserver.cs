@@ -58,12 +58,15 @@ namespace Pritebex.Net
         /// </summary>
         private void UpdateNetworkInterfaceBackground()
         {
+            // Only the latest scan is merged, so one that finishes late cannot bring back an older
+            // snapshot or the old filter.
+            int scan = Interlocked.Increment(ref _scan);
             ThreadPool.QueueUserWorkItem(
                 (s) =>
                     {
                         var allNis = NetworkInterface.GetAllNetworkInterfaces();
                         var filteredNis = allNis.Where((Func<NetworkInterface, bool>)s).ToList();
-                        _synchronizationContext.Post((nis) => UpdateNetworkInterfaces((IList<NetworkInterface>)nis),filteredNis);
+                        _synchronizationContext.Post((nis) => { if (scan == Volatile.Read(ref _scan)) UpdateNetworkInterfaces((IList<NetworkInterface>)nis); },filteredNis);
                     }
                 , _filter);
         }
@@ -131,5 +134,6 @@ namespace Pritebex.Net
         private readonly ObservableCollection<NetworkInterface> _networkInterfaces;
         private readonly NetworkInterfaceCollection _readonlyNetworkInterfaces;
         private Func<NetworkInterface, bool> _filter;
+        private int _scan;
     }
 }

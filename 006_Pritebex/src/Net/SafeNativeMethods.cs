@@ -1,6 +1,7 @@
 using System;
 using System.Diagnostics.CodeAnalysis;
 using System.Runtime.InteropServices;
+using System.Text;
 
 namespace Pritebex.Net
 {
@@ -425,10 +426,9 @@ namespace Pritebex.Net
                 // Each WLAN_PHY_RADIO_STATE is three 4-byte fields, so entries are 12 bytes apart.
                 int structSize = Marshal.SizeOf(typeof(WLAN_PHY_RADIO_STATE));
 
-                // The radio-state header is a 4-byte count, but the array that follows starts at
-                // offset 8 because of the padding reported by the existing comment. Starting at
-                // offset 4 would misread every entry by one field.
-                IntPtr pPhyRadioState = new IntPtr(pRadioState.ToInt64() + 8); // size is in fact 8byte to be due to struct alignment which requires 64bit padding!
+                // The radio-state header is a 4-byte count, and the array that follows starts right
+                // at offset 4: every field is a 4-byte DWORD or enum, so there is no padding.
+                IntPtr pPhyRadioState = new IntPtr(pRadioState.ToInt64() + 4);
 
                 for (int i = 0; i < dwNumberOfPhys; i++)
                 {
@@ -502,12 +502,12 @@ namespace Pritebex.Net
         public static extern void WlanFreeMemory([In] IntPtr pmemory);
 
         /// <summary>
-        /// The string buffer is passed In only, so text the native side writes into it is not
-        /// copied back to the caller.
+        /// The native side writes the text into the caller's buffer of dwBufferSize characters,
+        /// which the StringBuilder carries back to the caller.
         /// </summary>
         [DllImport("wlanapi.dll")]
         public static extern uint WlanReasonCodeToString([In] UInt32 dwReasonCode,
-        [In] UInt32 dwBufferSize, [MarshalAs(UnmanagedType.LPWStr), In] string pStringBuffer,
+        [In] UInt32 dwBufferSize, [MarshalAs(UnmanagedType.LPWStr), Out] StringBuilder pStringBuffer,
         [In] IntPtr pReserved);
 
         /// <summary>
@@ -519,11 +519,15 @@ namespace Pritebex.Net
         [In] IntPtr pReserved,
         out IntPtr ppInterfaceList);
 
+        /// <summary>
+        /// ppCapability is allocated by the service. It is read as a WLAN_INTERFACE_CAPABILITY
+        /// with Marshal.PtrToStructure and then released with WlanFreeMemory.
+        /// </summary>
         [DllImport("wlanapi.dll", SetLastError = true)]
         public static extern uint WlanGetInterfaceCapability([In] IntPtr hClientHandle,
         [In] ref Guid pInterfaceGuid,
         [In] IntPtr pReserved,
-        out WLAN_INTERFACE_CAPABILITY ppCapability);
+        out IntPtr ppCapability);
 
         /// <summary>
         /// ppData is allocated by the service and must be freed with WlanFreeMemory, whatever the

@@ -6,8 +6,8 @@ namespace Pritebex.Net
     using System.Windows.Threading;
 
     /// <summary>
-    /// Wraps one adapter of a WlanClient and raises PropertyChanged for radio state changes, posted
-    /// to the context captured at construction.
+    /// Wraps one adapter of a WlanClient and raises PropertyChanged for state changes on connect
+    /// and disconnect and for radio state changes, posted to the context captured at construction.
     /// </summary>
     internal class WlanAdapter : IWlanAdapter, INotifyPropertyChanged, IDisposable
     {
@@ -149,6 +149,15 @@ namespace Pritebex.Net
 
             switch (e.Source)
             {
+                case WlanNotificationSource.Acm:
+                    switch (e.Code)
+                    {
+                        case WlanNotificationCode.AcmConnectionComplete:
+                        case WlanNotificationCode.AcmDisconnected:
+                            RaisePropertyChanged("State");
+                            break;
+                    }
+                    break;
                 case WlanNotificationSource.Msm:
                     switch (e.Code)
                     {

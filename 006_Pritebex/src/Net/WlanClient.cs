@@ -532,13 +532,16 @@ namespace Pritebex.Net
                 }
                 finally
                 {
-                    // Memory is freed only on this branch; when the key is empty, the buffer
-                    // returned by the service is not released.
                     SafeNativeMethods.WlanFreeMemory(keyData);
                 }
             }
             else
+            {
+                // An empty key may still come in a buffer of the service, which is released too.
+                if (keyData != IntPtr.Zero)
+                    SafeNativeMethods.WlanFreeMemory(keyData);
                 return null;
+            }
            
         }
 
@@ -559,12 +562,12 @@ namespace Pritebex.Net
             uint error = (uint)Win32ErrorCode.ERROR_SUCCESS;
             SafeNativeMethods.WLAN_HOSTED_NETWORK_REASON failReason = SafeNativeMethods.WLAN_HOSTED_NETWORK_REASON.wlan_hosted_network_reason_success;
 
-            // The length passed includes the null terminator that StringToCoTaskMemAnsi writes.
-            // For example, "password" is sent as 9 bytes.
-            int keyDataSize = secondaryKey.KeyData.Length + 1; // +1 to include null terminator
+            // For a passphrase the length passed includes the null terminator that
+            // StringToCoTaskMemAnsi writes. For example, "password" is sent as 9 bytes, and a
+            // binary key as its bytes alone.
+            int keyDataSize = secondaryKey.KeyData.Length + (secondaryKey.IsPassphrase ? 1 : 0); // +1 to include null terminator
 
-            // Converts with the system ANSI code page, unlike the string overload, which encodes
-            // the key as UTF-8.
+            // Converts with the system ANSI code page, as the string overload does.
             IntPtr keyDataPtr = Marshal.StringToCoTaskMemAnsi(secondaryKey.KeyData);
             try
             {
@@ -597,9 +600,10 @@ namespace Pritebex.Net
             uint error = (uint)Win32ErrorCode.ERROR_SUCCESS;
             SafeNativeMethods.WLAN_HOSTED_NETWORK_REASON failReason = SafeNativeMethods.WLAN_HOSTED_NETWORK_REASON.wlan_hosted_network_reason_success;
 
-            byte[] keyByteArray = Encoding.UTF8.GetBytes(key);
-            // The UTF-8 bytes are copied as they are, without a terminator, and the length passed
-            // is the exact byte count, with no +1 as in the other overload.
+            // Encoded with the system ANSI code page, as the key is read back. A passphrase carries
+            // its null terminator, which the length passed counts, as in the other overload; a
+            // binary key is sent as its bytes alone.
+            byte[] keyByteArray = Encoding.Default.GetBytes(isPassPhrase ? key + "\0" : key);
             IntPtr keyPtr = Marshal.AllocHGlobal(keyByteArray.Length);
             try
             {

@@ -46,6 +46,7 @@ namespace Pritebex.Net
             ConnectionMode = (WlanConnectionMode)wca.wlanConnectionMode;
             ProfileName = wca.strProfileName;
             AssociationAttributes = new WlanAssociationAttributes(wca.wlanAssociationAttributes);
+            SecurityAttributes = new WlanSecurityAttributes(wca.wlanSecurityAttributes);
         }
     }
 }

@@ -29,8 +29,13 @@ namespace Pritebex.Net
             // Stops any earlier retry loop first, so stale indexes are never applied to the new
             // list.
             TryStopResolvePeers();
-            _unresolvedPeerIndexes = null;
-            _peers.Clear();
+            // Under the lock, so a round already running on the timer thread finishes with the old
+            // list first, and a later one finds no indexes until the new list is complete.
+            lock (_syncObject)
+            {
+                _unresolvedPeerIndexes = null;
+                _peers.Clear();
+            }
 
             if (pss != null)
             {
@@ -74,15 +79,22 @@ namespace Pritebex.Net
         /// </summary>
         private void PerformResolvePeers(object sender, ElapsedEventArgs e)
         {
-            // create local copies of index arrays to avoid concurrent modifications
-            var unresolvedPeerIndexes = _unresolvedPeerIndexes;
-            // The lookups work on a copy, so removals made by OnPeersResolved cannot disturb this
-            // loop.
-            var pendingPeerIndexes = new List<int>(unresolvedPeerIndexes);
+            List<int> unresolvedPeerIndexes;
             var resolvedPeerIndexes = new List<int>();
 
             lock (_syncObject)
             {
+                // create local copies of index arrays to avoid concurrent modifications
+                unresolvedPeerIndexes = _unresolvedPeerIndexes;
+                // None while Update refills the list; this round belongs to a stopped timer.
+                if (unresolvedPeerIndexes == null)
+                {
+                    return;
+                }
+                // The lookups work on a copy, so removals made by OnPeersResolved cannot disturb this
+                // loop.
+                var pendingPeerIndexes = new List<int>(unresolvedPeerIndexes);
+
                 foreach (int index in pendingPeerIndexes)
                 {
                     var peer = _peers[index];

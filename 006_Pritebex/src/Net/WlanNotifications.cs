@@ -62,6 +62,8 @@ namespace Pritebex.Net
     internal static class WlanNotificationCode
     {
         public const int MsmRadioStateChange = (int)WlanNotificationMsm.RadioStateChange;
+        public const int AcmConnectionComplete = (int)WlanNotificationAcm.ConnectionComplete;
+        public const int AcmDisconnected = (int)WlanNotificationAcm.Disconnected;
     }
 
     /// <summary>
