@@ -87,8 +87,12 @@ namespace Pritebex.Toolkit {
 				}
 			}
 			// Runs on both paths, so the handle is destroyed even when Dispose is never called.
+			// DestroyWindow fails on a thread that does not own the window, such as the finalizer
+			// thread; the window is then closed by its own thread through WM_CLOSE.
 			if (_hWnd != IntPtr.Zero) {
-				SafeNativeMethods.DestroyWindow(_hWnd);
+				if (!SafeNativeMethods.DestroyWindow(_hWnd)) {
+					Win32.UnsafeNativeMethods.PostMessage(_hWnd, Win32.UnsafeNativeMethods.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+				}
 				_hWnd = IntPtr.Zero;
 			}
 		} 

@@ -18,7 +18,7 @@ namespace Pritebex.Toolkit
             int count = VisualTreeHelper.GetChildrenCount(obj);
             for (int i = 0; i < count; i++)
             {
-                var child = VisualTreeHelper.GetChild(obj, i) as FrameworkElement;
+                var child = VisualTreeHelper.GetChild(obj, i);
                 var element = child as T;
                 if (element != null && element.Name == name)
                 {

@@ -88,9 +88,13 @@ namespace Pritebex.Toolkit
     {
       lock (_syncRoot)
       {
-        // After a timeout the expression is inactive and Activate may be called again.
-        _operation.TimedOut -= WaitOperation_Timedout;
-        _operation = null;
+        // After a timeout the expression is inactive and Activate may be called again. A cancel
+        // that came first has already dropped the operation, and a later one is not this.
+        if (_operation == sender)
+        {
+          _operation.TimedOut -= WaitOperation_Timedout;
+          _operation = null;
+        }
       }
     }
 

@@ -22,6 +22,7 @@ namespace Pritebex.Toolkit
             private readonly DateTime _creationTime;
             private readonly TimeSpan _waitTime;
             private ManualResetEvent _event;
+            private bool _isReset;
             private EventHandler _timedOut;
 
             #endregion
@@ -101,13 +102,18 @@ namespace Pritebex.Toolkit
             /// </summary>
             public void Wait()
             {
-                // Returns at once if the timeout has already passed. The event is created lazily
-                // under the lock so that concurrent waiters share one instance.
+                // Returns at once if the timeout has already passed, or if the operation was
+                // already reset, since nothing would ever set a new event then. The event is
+                // created lazily under the lock so that concurrent waiters share one instance.
                 if (!this.IsTimedOut)
                 {
                     ManualResetEvent temp = _event;
                     lock (_syncRoot)
                     {
+                        if (_isReset)
+                        {
+                            return;
+                        }
                         if (_event == null)
                         {
                             _event = new ManualResetEvent(false);
@@ -115,8 +121,15 @@ namespace Pritebex.Toolkit
                         temp = _event;
                     }
                     // Waits outside the lock, so that Reset can take the lock while waiters are
-                    // blocked.
-                    temp.WaitOne();
+                    // blocked. Reset closes the event only after setting it, so a closed event
+                    // means the wait is over.
+                    try
+                    {
+                        temp.WaitOne();
+                    }
+                    catch (ObjectDisposedException)
+                    {
+                    }
                 }
             }
 
@@ -149,22 +162,24 @@ namespace Pritebex.Toolkit
             }
 
             /// <summary>
-            /// Releases every blocked waiter, then drops the event so a later Wait creates a fresh
-            /// one. If requested, it raises TimedOut once and then clears all handlers. It runs for
-            /// a timeout, for a cancel, and for Dispose.
+            /// Drops the event and marks the operation reset, so a later Wait returns at once, then
+            /// releases every blocked waiter. If requested, it raises TimedOut once and then clears
+            /// all handlers. It runs for a timeout, for a cancel, and for Dispose.
             /// </summary>
             internal void Reset(bool raiseTimedout)
             {
-                ManualResetEvent temp = _event;
+                ManualResetEvent temp;
+                lock (_syncRoot)
+                {
+                    temp = _event;
+                    _event = null;
+                    _isReset = true;
+                }
+
                 if (temp != null)
                 {
                     temp.Set();
                     temp.Close();
-                }
-
-                lock (_syncRoot)
-                {
-                    _event = null;
                 }
 
                 if (raiseTimedout)
@@ -269,11 +284,13 @@ namespace Pritebex.Toolkit
         }
 
         /// <summary>
-        /// Iterates backward so that removing an item does not skip the next one. Reset runs under
-        /// the manager lock, so TimedOut handlers run while that lock is held.
+        /// Iterates backward so that removing an item does not skip the next one. Reset runs after
+        /// the manager lock is released, so TimedOut handlers may take locks held by a thread that
+        /// is cancelling.
         /// </summary>
         private void TimerProc(Object state)
         {
+            List<WaitOperation> timedOut = new List<WaitOperation>();
             lock (_syncRoot)
             {
                 for (int i = _operations.Count - 1; i >= 0; i--)
@@ -282,7 +299,7 @@ namespace Pritebex.Toolkit
                     if (op.IsTimedOut)
                     {
                         _operations.Remove(op);
-                        op.Reset(true);
+                        timedOut.Add(op);
                     }
                 }
 
@@ -292,6 +309,11 @@ namespace Pritebex.Toolkit
                     _timer.Change(Timeout.Infinite, Timeout.Infinite);
                 }
             }
+
+            foreach (WaitOperation op in timedOut)
+            {
+                op.Reset(true);
+            }
         }
 
         /// <summary>
@@ -300,6 +322,15 @@ namespace Pritebex.Toolkit
         public void Dispose()
         {
             _timer.Dispose();
+            // Releases the waiters of the operations still pending, which no timer tick resets
+            // any more.
+            lock (_syncRoot)
+            {
+                foreach (WaitOperation op in _operations)
+                {
+                    op.Dispose();
+                }
+            }
         }
 
         #endregion

@@ -1,4 +1,7 @@
 using System;
+using System.Reflection;
+using System.Threading;
+using System.Threading.Tasks;
 using Pritebex.Toolkit;
 using Pritebex.Toolkit.Extensibility;
 using Xunit;
@@ -18,6 +21,67 @@ namespace Wcct.Tests.Toolkit
             Assert.Same(factory.GetOrCreate(FactoryCacheMode.Singleton), factory.GetOrCreate(FactoryCacheMode.Singleton));
             Assert.Same(clr, factory.GetOrCreate(FactoryCacheMode.Clr));
             GC.KeepAlive(clr);
+        }
+    }
+
+    public class WaitOperationManagerTests
+    {
+        [Fact]
+        public void TimedOutHandlerMayWaitForTheThreadThatCancelsTheOperation()
+        {
+            var manager = new WaitOperationManager();
+            object managerLock = typeof(WaitOperationManager).GetField("_syncRoot", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(manager);
+            object expressionLock = new object();
+            var entered = new ManualResetEventSlim();
+            var canceller = new Thread(() =>
+            {
+                lock (expressionLock)
+                {
+                    IWaitOperation operation;
+                    // Holds back the first tick until the handler is subscribed.
+                    lock (managerLock)
+                    {
+                        operation = manager.CreateOperation(0);
+                        operation.TimedOut += (s, e) =>
+                        {
+                            entered.Set();
+                            lock (expressionLock)
+                            {
+                            }
+                        };
+                    }
+                    entered.Wait();
+                    operation.Cancel();
+                }
+            });
+            canceller.IsBackground = true;
+            canceller.Start();
+
+            Assert.True(canceller.Join(5000));
+            manager.Dispose();
+        }
+
+        [Fact]
+        public void WaitReturnsForAnOperationCancelledBeforeIt()
+        {
+            var manager = new WaitOperationManager();
+            IWaitOperation operation = manager.CreateOperation(60000);
+
+            Assert.True(operation.Cancel());
+            Assert.True(Task.Run(() => operation.Wait()).Wait(5000));
+            manager.Dispose();
+        }
+
+        [Fact]
+        public void DisposeReleasesTheWaitersOfPendingOperations()
+        {
+            var manager = new WaitOperationManager();
+            IWaitOperation operation = manager.CreateOperation(60000);
+            Task waiter = Task.Run(() => operation.Wait());
+
+            manager.Dispose();
+
+            Assert.True(waiter.Wait(5000));
         }
     }
 

@@ -89,6 +89,18 @@ namespace Wcct.Tests.Toolkit
         }
 
         [Fact]
+        public void SendOrPostNavigatePassesTheHandlersAnswerToTheCallback()
+        {
+            var service = new NavigationService();
+            service.AddRequestHandler("Detail", new FakeHandler());
+            NavigationResult result = null;
+
+            service.SendOrPostNavigate("toolkit://Detail/View/X", r => result = r);
+
+            Assert.True(result.Result);
+        }
+
+        [Fact]
         public void JournalReplaysTheEntryAsATransactionAndDropsTheEntriesAfterANewOne()
         {
             var handler = new FakeHandler();

@@ -14,7 +14,7 @@ namespace Pritebex.Toolkit.Navigability
         public static readonly DependencyProperty NavigationJournalProperty =
                 DependencyProperty.RegisterAttached(
                 "NavigationJournal",
-                typeof(RequestNavigationJournal),
+                typeof(IRequestNavigationJournal),
                 typeof(ContentAssistant),
                 new PropertyMetadata(null));
 
@@ -50,12 +50,9 @@ namespace Pritebex.Toolkit.Navigability
         /// </summary>
         /// <param name="obj">The source.</param>
         /// <returns>The NavigationJournal property value.</returns>
-        public static RequestNavigationJournal GetNavigationJournal(DependencyObject obj)
+        public static IRequestNavigationJournal GetNavigationJournal(DependencyObject obj)
         {
-            // The getter casts to the concrete RequestNavigationJournal, while the setter accepts
-            // the interface. A value that is not that class can be stored, but reading it back
-            // will throw InvalidCastException.
-            return (RequestNavigationJournal)obj.GetValue(NavigationJournalProperty);
+            return (IRequestNavigationJournal)obj.GetValue(NavigationJournalProperty);
         }
 
         /// <summary>

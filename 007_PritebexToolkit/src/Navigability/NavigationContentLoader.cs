@@ -145,18 +145,19 @@ namespace Pritebex.Toolkit.Navigability
             // block, so viewLoaded is never called for it.
             Factory<FrameworkElement, NavigationViewMetadata> factory = _registry[viewId];
 
+            object view = null;
             try
             {
                 viewLoading();
-                viewLoaded(factory.GetOrCreateView());
+                view = factory.GetOrCreateView();
             }
             catch (Exception ex)
             {
-                // When a view fails to load, viewLoaded receives null before the error is traced,
+                // When a view fails to load, viewLoaded receives null after the error is traced,
                 // so callers must handle a null view.
-                viewLoaded(null);
                 Tracing.Error("NavigationContentLoader.LoadViewsFromTag: Unable to load view: {0}, Error: {1}", factory.Metadata, ex);
             }
+            viewLoaded(view);
         }
 
         /// <summary>

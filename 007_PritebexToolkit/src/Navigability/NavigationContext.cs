@@ -152,7 +152,7 @@ namespace Pritebex.Toolkit.Navigability
 
                 // The loop continues while index is greater than zero, and FindIndex returns -1
                 // when no match is found. Each "and" closes one fragment, and the final fragment
-                // runs to the end of the segments.
+                // runs to the end of the segments, if any segment is left.
                 while (index > 0)
                 {
                     yield return constructor(segments, startIndex, index);
@@ -160,7 +160,10 @@ namespace Pritebex.Toolkit.Navigability
                     index = Array.FindIndex(segments, startIndex, DoesSegmentEndTransaction);
                 }
 
-                yield return constructor(segments, startIndex, segments.Length);
+                if (startIndex < segments.Length)
+                {
+                    yield return constructor(segments, startIndex, segments.Length);
+                }
             }
         }
     }

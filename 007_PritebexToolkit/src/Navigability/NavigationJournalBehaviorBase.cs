@@ -110,11 +110,14 @@ namespace Pritebex.Toolkit.Navigability
             INavigationService ns = ServiceLocator.GetInstance<INavigationService>(null);
             if (null != ns)
             {
-                EventHandler<NotifyRequestHandlerChangedEventArgs> handler = OnNavigationServiceRequestHandlerChanged;
-                ns.RequestHandlerChanged += handler;
-                // Loaded without an Unloaded in between subscribes again and overwrites this
-                // field, which leaves the earlier subscription behind.
-                _bindingHandler = handler;
+                // Loaded without an Unloaded in between keeps the existing subscription, so only
+                // one is ever left for Unbind to remove.
+                if (null == _bindingHandler)
+                {
+                    EventHandler<NotifyRequestHandlerChangedEventArgs> handler = OnNavigationServiceRequestHandlerChanged;
+                    ns.RequestHandlerChanged += handler;
+                    _bindingHandler = handler;
+                }
 
                 // A null request forces a full rebind to the current handler's journal.
                 this.UpdateJournal(ns, null);

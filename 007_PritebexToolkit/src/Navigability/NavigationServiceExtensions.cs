@@ -116,13 +116,17 @@ namespace Pritebex.Toolkit.Navigability
 		public static void SendOrPostNavigate(this INavigationService service, Uri uri, Action<NavigationResult> callback)
 		{
 			// Only a failure with NavigationInvalidHandlerException, meaning the target handler is
-			// not there yet, is queued again for later. Success and other errors are dropped here,
-			// and callback then runs only on the retry path.
+			// not there yet, is queued again for later, and callback then runs on the retry path.
+			// Success and other errors go to callback at once.
 			RequestNavigate(service, uri, delegate(NavigationResult result)
 			{
 				if (result.Error is NavigationInvalidHandlerException)
 				{
 					NavigationRequestPost.Express(service, result.Context, callback, MAX_POST_NAVIGATION_TIME);
+				}
+				else if (callback != null)
+				{
+					callback(result);
 				}
 			});
 		}

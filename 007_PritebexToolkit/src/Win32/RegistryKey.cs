@@ -81,9 +81,9 @@ namespace Pritebex.Toolkit.Win32
             }
 
             _handle = new SafeRegistryHandle(registryKeyHandle);
-            // Captured on the constructing thread. Changed notifications are posted to it, so a
-            // key built with no context (null) makes the monitor thread throw on Post.
-            _synchronizationContext = SynchronizationContext.Current;
+            // Captured on the constructing thread. Changed notifications are posted to it; a key
+            // built with no context posts them to the thread pool.
+            _synchronizationContext = SynchronizationContext.Current ?? new SynchronizationContext();
         }
 
         /// <summary>
@@ -177,7 +177,7 @@ namespace Pritebex.Toolkit.Win32
         /// <summary>
         /// The first subscriber starts one background watcher thread, and later subscribers reuse
         /// it. Unsubscribing does not stop the thread; it stops only after a change arrives while
-        /// no handlers remain.
+        /// no handlers remain, or when the notification call fails.
         /// </summary>
         public event EventHandler Changed
         {
@@ -204,23 +204,25 @@ namespace Pritebex.Toolkit.Win32
 
             _thread = new Thread(OnMonitorKeyValueProc);
             _thread.IsBackground = true;
-            _thread.Start();
+            _thread.Start(_notifyEvent);
             return true;
         }
 
         /// <summary>
-        /// Loops forever, re-arming an asynchronous notification on the whole subtree for all
-        /// change kinds. Each signal posts OnKeyValueChanged to the captured context.
+        /// Loops, re-arming an asynchronous notification on the whole subtree for all change
+        /// kinds, until the field no longer holds this thread's event. Each signal posts
+        /// OnKeyValueChanged to the captured context.
         /// </summary>
-        private void OnMonitorKeyValueProc()
+        private void OnMonitorKeyValueProc(object state)
         {
+            // The thread owns its event and closes it when it exits, so the event is never closed
+            // while the thread waits on it.
+            ManualResetEvent notifyEvent = (ManualResetEvent)state;
             while (true)
             {
-                // The field is read once into a local, so a Dispose that nulls it mid-iteration
-                // still leaves a valid event for this pass.
-                ManualResetEvent notifyEvent = _notifyEvent;
-                if (notifyEvent == null)
+                if (_notifyEvent != notifyEvent)
                 {
+                    notifyEvent.Close();
                     return;
                 }
 
@@ -242,12 +244,18 @@ namespace Pritebex.Toolkit.Win32
                         (s) => OnKeyValueChanged(),
                         null);
                 }
+                else
+                {
+                    // A failure, such as a key opened without notify access, would repeat on every
+                    // pass, so the watcher stops; a later subscriber starts a new one.
+                    Interlocked.CompareExchange(ref _notifyEvent, null, notifyEvent);
+                }
             }
         }
 
         /// <summary>
-        /// Runs on the captured context. When no handlers remain, it closes the event, and the
-        /// watcher exits on its next loop check.
+        /// Runs on the captured context. When no handlers remain, it clears the field and sets the
+        /// event, and the watcher closes it and exits on its next loop check.
         /// </summary>
         private void OnKeyValueChanged()
         {
@@ -258,18 +266,19 @@ namespace Pritebex.Toolkit.Win32
             }
             else
             {
-                if (_notifyEvent != null)
+                ManualResetEvent notifyEvent = _notifyEvent;
+                if (notifyEvent != null)
                 {
-                    _notifyEvent.Close();
                     _notifyEvent = null;
+                    notifyEvent.Set();
                 }
             }
         }
 
         public void Dispose()
         {
-            // Clearing the field and then setting the event wakes the watcher, which sees null and
-            // returns.
+            // Clearing the field and then setting the event wakes the watcher, which sees null,
+            // closes the event and returns.
             _changed = null;
 
             if (_notifyEvent != null)

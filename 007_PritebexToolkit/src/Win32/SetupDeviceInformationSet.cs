@@ -15,8 +15,9 @@ namespace Pritebex.Toolkit.Win32
         /// </summary>
         public SetupDeviceInformationSet(Guid classId, string enumerator, SetupDeviceInformationSetFilterType filterType)
         {
-            // The handle is wrapped even when the call fails; a zero result counts as invalid, so
-            // nothing is destroyed for it and enumeration then yields no items.
+            // The handle is wrapped even when the call fails; the failure result
+            // (INVALID_HANDLE_VALUE) and zero count as invalid, so nothing is destroyed for them
+            // and enumeration then yields no items.
             _h = new SafeSetupDeviceInformationSetHandle(SafeNativeMethods.SetupDiGetClassDevsEx(ref classId, enumerator, IntPtr.Zero, (uint)filterType, IntPtr.Zero, null, IntPtr.Zero));
         }
 
@@ -188,8 +189,8 @@ namespace Pritebex.Toolkit.Win32
     internal sealed class SafeSetupDeviceInformationSetHandle : SafeHandle
     {
         /// <summary>
-        /// Zero is the invalid value, so a failed SetupDiGetClassDevsEx result is never passed to
-        /// SetupDiDestroyDeviceInfoList.
+        /// INVALID_HANDLE_VALUE, which SetupDiGetClassDevsEx returns on failure, and zero are
+        /// invalid, so a failed result is never passed to SetupDiDestroyDeviceInfoList.
         /// </summary>
         public SafeSetupDeviceInformationSetHandle(IntPtr handle)
             : base(IntPtr.Zero, true)
@@ -199,7 +200,7 @@ namespace Pritebex.Toolkit.Win32
 
         public override bool IsInvalid
         {
-            get { return IsClosed || handle == IntPtr.Zero; }
+            get { return IsClosed || handle == IntPtr.Zero || handle == new IntPtr(-1); }
         }
 
         protected override bool ReleaseHandle()

@@ -15,6 +15,9 @@ namespace Pritebex.Toolkit.Win32
     internal static class UnsafeNativeMethods
     {
         private const string AdvApi32 = "Advapi32.dll";
+        private const string User32 = "user32.dll";
+
+        public const int WM_CLOSE = 0x0010;
 
         public const int ERROR_SUCCESS = 0;
         public const int ERROR_MORE_DATA = 234;
@@ -137,6 +140,10 @@ namespace Pritebex.Toolkit.Win32
             [In, Optional]       IntPtr lpData,
             [In]                 int cbData
             );
+
+        [DllImport(User32, CharSet = CharSet.Unicode, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// Reads with a 128-byte buffer first. On ERROR_MORE_DATA the buffer is grown to the size
@@ -276,9 +283,9 @@ namespace Pritebex.Toolkit.Win32
             {
                 string valueString = (string)value;
                 type = RegistryValueKind.String;
-                // The byte count is the character count times 2 and excludes the terminator.
-                // Example: "abc" passes 6 bytes.
-                lpcbData = valueString.Length * sizeof(char);
+                // The byte count is the character count times 2 and includes the terminator.
+                // Example: "abc" passes 8 bytes.
+                lpcbData = (valueString.Length + 1) * sizeof(char);
                 lpData = Marshal.StringToHGlobalUni(valueString);
             }
             else
@@ -335,7 +342,7 @@ namespace Pritebex.Toolkit.Win32
             {
                 string valueString = (string)value;
                 type = RegistryValueKind.String;
-                lpcbData = valueString.Length * sizeof(char);
+                lpcbData = (valueString.Length + 1) * sizeof(char);
                 lpData = Marshal.StringToHGlobalUni(valueString);
             }
             else

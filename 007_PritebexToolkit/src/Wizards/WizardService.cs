@@ -148,7 +148,8 @@ namespace Pritebex.Toolkit.Wizards
 
         /// <summary>
         /// Returns null with no page shown, false when the page's view model vetoes leaving, and
-        /// true after removing the page from the window.
+        /// true after removing the page from the window, or when WizardTo with a null or empty id
+        /// already removed it, so the close that follows clears the journal.
         /// </summary>
         private bool? ExitCurrentWizardPage(WizardContext wizardContext, WizardExitMethod exitMethod)
         {
@@ -160,6 +161,10 @@ namespace Pritebex.Toolkit.Wizards
             FrameworkElement page = null;
             
             page = (FrameworkElement)_wizardWindow.Content;
+            if (page == null)
+            {
+                return true;
+            }
             
             var wizardAware = page.DataContext as IWizardAware;
             if (wizardAware != null && !wizardAware.OnWizardFrom(wizardContext))
