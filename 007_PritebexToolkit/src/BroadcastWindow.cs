@@ -91,7 +91,7 @@ namespace Pritebex.Toolkit {
 			// thread; the window is then closed by its own thread through WM_CLOSE.
 			if (_hWnd != IntPtr.Zero) {
 				if (!SafeNativeMethods.DestroyWindow(_hWnd)) {
-					Win32.UnsafeNativeMethods.PostMessage(_hWnd, Win32.UnsafeNativeMethods.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
+					SafeNativeMethods.PostMessage(_hWnd, SafeNativeMethods.WM_CLOSE, IntPtr.Zero, IntPtr.Zero);
 				}
 				_hWnd = IntPtr.Zero;
 			}

@@ -12,6 +12,7 @@ namespace Pritebex.Win32
     {
         private const string User32 = "user32.dll";
 
+        public const int WM_CLOSE = 0x0010;
         public const int WM_NCHITTEST = 0x84;
         public const int WM_NCACTIVATE = 0x86;
 
@@ -105,6 +106,10 @@ namespace Pritebex.Win32
         [DllImport(User32, SetLastError = true)]
         [return: MarshalAs(UnmanagedType.Bool)]
         public static extern bool DestroyWindow(IntPtr hWnd);
+
+        [DllImport(User32, CharSet = CharSet.Unicode, SetLastError = true)]
+        [return: MarshalAs(UnmanagedType.Bool)]
+        public static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         [DllImport(User32, CharSet = CharSet.Unicode)]
         public static extern IntPtr DefWindowProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);

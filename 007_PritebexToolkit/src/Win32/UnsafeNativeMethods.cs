@@ -15,9 +15,6 @@ namespace Pritebex.Toolkit.Win32
     internal static class UnsafeNativeMethods
     {
         private const string AdvApi32 = "Advapi32.dll";
-        private const string User32 = "user32.dll";
-
-        public const int WM_CLOSE = 0x0010;
 
         public const int ERROR_SUCCESS = 0;
         public const int ERROR_MORE_DATA = 234;
@@ -140,10 +137,6 @@ namespace Pritebex.Toolkit.Win32
             [In, Optional]       IntPtr lpData,
             [In]                 int cbData
             );
-
-        [DllImport(User32, CharSet = CharSet.Unicode, SetLastError = true)]
-        [return: MarshalAs(UnmanagedType.Bool)]
-        public static extern bool PostMessage(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam);
 
         /// <summary>
         /// Reads with a 128-byte buffer first. On ERROR_MORE_DATA the buffer is grown to the size
