@@ -29,15 +29,14 @@ namespace Pritebex.Remoting {
             // Assigned before the stub is created because native code may call back as soon as it
             // exists.
             _ipcAction = HandleIpcData;
+            // A weak reference means the channel does not keep the observer alive; once collected,
+            // incoming data is dropped.
+            _observer = new WeakReference(observer);
 
             _ipc = SafeNativeMethods.CreateIpcStub(protocal, isClient, _ipcAction, IntPtr.Zero, port);
             if (_ipc == IntPtr.Zero) {
                 throw new Exception("Unable to create the IPC.");
             }
-
-            // A weak reference means the channel does not keep the observer alive; once collected,
-            // incoming data is dropped.
-            _observer = new WeakReference(observer);
         }
 
         ~PodIpc() {
