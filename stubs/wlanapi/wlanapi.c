@@ -1,7 +1,7 @@
 /*
  * Stand-in for the Windows WLAN API (wlanapi.dll), hosted-network part only.
  *
- * Pritebex.Net calls wlanapi.dll through DllImport (006_Pritebex/src/Net/SafeNativeMethods.cs).
+ * Pritebex.Net calls wlanapi.dll through DllImport (Pritebex.Net/Net/SafeNativeMethods.cs).
  * Linux has no such library; Mono maps the name to libwlanapi.so beside the assembly, so this
  * file, built with `gcc -shared -fPIC -pthread -o libwlanapi.so wlanapi.c`, takes its place.
  * It exports the functions the hosted-network path calls, keeps the hosted network's settings,
