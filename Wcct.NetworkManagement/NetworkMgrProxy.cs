@@ -168,7 +168,7 @@ namespace Wcct.NetworkManagement
 
         private void AddEventHandlers()
         {
-            AddEventHandler("REFRESH", OnrRefreshFolksyEvent);
+            AddEventHandler("REFRESH", OnRefreshFolksyEvent);
             AddEventHandler("ADD_ROW", OnAddOrUpdateRowFolksyEvent);
             AddEventHandler("REMOVE_ROW", OnRemoveRowFolksyEvent);
         }
@@ -194,7 +194,7 @@ namespace Wcct.NetworkManagement
         /// <summary>
         /// Replaces the whole list with the adapters in the event data.
         /// </summary>
-        private static void OnrRefreshFolksyEvent(object sender, IFolksyEvent folksyEvent)
+        private static void OnRefreshFolksyEvent(object sender, IFolksyEvent folksyEvent)
         {
             NetworkMgrProxy proxy = (NetworkMgrProxy)sender;
             string data = folksyEvent.Data;
@@ -218,7 +218,7 @@ namespace Wcct.NetworkManagement
             NetworkMgrProxy proxy = (NetworkMgrProxy)sender;
             ObservableCollection<Adapter> NetworkList = proxy.NetworkList;
 
-            bool bnew = false;
+            bool found = false;
             if (NetworkList == null)
                 return;
 
@@ -227,12 +227,12 @@ namespace Wcct.NetworkManagement
 
                 if (NetworkList[i].Guid == adapter.Guid)
                 {
-                    bnew = true;
+                    found = true;
                     NetworkList[i] = adapter;
                     break;
                 }
             }
-            if (!bnew)
+            if (!found)
             {
                 NetworkList.Add(adapter);
             }
