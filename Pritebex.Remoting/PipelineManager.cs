@@ -6,24 +6,24 @@ namespace Pritebex.Remoting {
     /// Holds an ordered list of filters; data passes only if every filter accepts it.
     /// </summary>
     public class PipelineManager<T, TContext> where T : class where TContext : class {
-        private readonly List<IFilter<T, TContext>> _fileters = new List<IFilter<T, TContext>>();
+        private readonly List<IFilter<T, TContext>> _filters = new List<IFilter<T, TContext>>();
 
         public void AddFilter(FilterHandler<T, TContext> handler) {
             var filter = new DelegateFilter(handler);
-            _fileters.Add(filter);
+            _filters.Add(filter);
         }
 
         public void AddFilter(IFilter<T, TContext> filter) {
             if (filter == null) {
                 throw new ArgumentNullException("filter");
             }
-            _fileters.Add(filter);
+            _filters.Add(filter);
         }
 
         public bool Process(T data, TContext context) {
             // Stops at the first filter that rejects, so later filters are not run.
-            foreach (var fileter in _fileters) {
-                if (!fileter.Process(data, context)) {
+            foreach (var filter in _filters) {
+                if (!filter.Process(data, context)) {
                     return false;
                 }
             }
@@ -35,7 +35,7 @@ namespace Pritebex.Remoting {
         /// Exposes the live list, so callers can reorder or remove filters directly.
         /// </summary>
         public IList<IFilter<T, TContext>> Filters {
-            get { return _fileters; }
+            get { return _filters; }
         }
 
         private sealed class DelegateFilter : IFilter<T, TContext> {

@@ -99,9 +99,9 @@ namespace Pritebex.Remoting {
             // A nonzero size means payload; zero size carries a control signal in the data pointer
             // instead.
             if (dataSize > 0) {
-                var observer_ = Observer;
-                if (observer_ != null) {
-                    observer_.OnReceiveIpcData(data, dataSize);
+                var observer = Observer;
+                if (observer != null) {
+                    observer.OnReceiveIpcData(data, dataSize);
                 }
             } else {
                 // Pointer values other than the two known signals are ignored.
