@@ -8,12 +8,11 @@ namespace Pritebex.Toolkit
 	public static class OSVersion
 	{
 		/// <summary>Gets whether the current OS version is lower than 6.2 (win 8).</summary>
-		public static bool GetIsNotGreater62()
+		public static bool GetIsLessThan62()
 		{
 			Version version = Value.Version;
-			Tracing.Info("OSVersion.GetIsNotGreater62: Version = {0}", version);
-			// This is the negation of GetIsGreaterOrEqual62. Exactly 6.2 returns false, despite
-			// the method name.
+			Tracing.Info("OSVersion.GetIsLessThan62: Version = {0}", version);
+			// This is the negation of GetIsGreaterOrEqual62.
 			return version.Major < 6 || (version.Major == 6 && version.Minor < 2);
 		}
 

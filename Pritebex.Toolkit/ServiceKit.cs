@@ -53,9 +53,9 @@ namespace Pritebex.Toolkit
         /// you can use constructor which supports dependency injection. and many services also 
         /// initializes from static method, variable, etc.
         /// </summary>
-        /// <typeparam name="T1">The contract type which introduces the service.</typeparam>
-        /// <typeparam name="T2">The type which implements the service.</typeparam>
-        public static void Register<T1, T2>()
+        /// <typeparam name="TContract">The contract type which introduces the service.</typeparam>
+        /// <typeparam name="TImplementation">The type which implements the service.</typeparam>
+        public static void Register<TContract, TImplementation>()
         {
             var serviceLocator = ServiceLocator.Current as SimpleServiceLocator;
             if (serviceLocator == null)
@@ -64,9 +64,9 @@ namespace Pritebex.Toolkit
                         "The current service locator doesn't supports to be registered.");
             }
 
-            // Registers a type mapping only. The instance is created on the first GetInstance<T1>,
+            // Registers a type mapping only. The instance is created on the first GetInstance<TContract>,
             // and the mapping is then removed.
-            serviceLocator.Register(typeof(T1), typeof(T2));
+            serviceLocator.Register(typeof(TContract), typeof(TImplementation));
         }
 
         public static void Register(string key, object service)

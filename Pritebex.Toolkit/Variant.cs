@@ -58,16 +58,16 @@ namespace Pritebex.Toolkit
 
             // An array or collection compares its length with a number, which may be given as
             // text. For example, three items against "2" gives 1.
-            Array aay = value1 as Array;
-            if (aay != null)
+            Array array = value1 as Array;
+            if (array != null)
             {
                 string text = value2 as string;
                 if (text != null)
                 {
-                    return aay.LongLength - long.Parse(text, culture);
+                    return array.LongLength - long.Parse(text, culture);
                 }
 
-                return aay.LongLength - Convert.ToInt64(value2, culture);
+                return array.LongLength - Convert.ToInt64(value2, culture);
             }
 
             ICollection coll = value1 as ICollection;
@@ -90,10 +90,10 @@ namespace Pritebex.Toolkit
                 Version ver2 = value2 as Version;
                 if (ver2 == null)
                 {
-                    string text2 = value2 as string;
-                    if (text2 != null)
+                    string text = value2 as string;
+                    if (text != null)
                     {
-                        ver2 = new Version(text2);
+                        ver2 = new Version(text);
                     }
                 }
 

@@ -830,7 +830,7 @@ namespace Pritebex.Toolkit.Behaviors
         /// Attached property defining weather the object's window
         /// can be minimized when the object is clicked.
         /// </summary>
-        public static readonly DependencyProperty MinimizableProperty =
+        public static readonly DependencyProperty CanMinimizeWindowProperty =
             DependencyProperty.RegisterAttached(
                 name: "CanMinimizeWindow",
                 propertyType: typeof(Boolean),
@@ -840,29 +840,29 @@ namespace Pritebex.Toolkit.Behaviors
         #region CanMinimizeWindow Attached Property Accessors
 
         /// <summary>
-        /// Gets the <see cref="MinimizableProperty"/> value of an object.
+        /// Gets the <see cref="CanMinimizeWindowProperty"/> value of an object.
         /// </summary>
-        /// <param name="obj">Object from which to get the <see cref="MinimizableProperty"/> value.</param>
-        /// <returns><see cref="MinimizableProperty"/> value of <paramref name="obj"/>.</returns>
+        /// <param name="obj">Object from which to get the <see cref="CanMinimizeWindowProperty"/> value.</param>
+        /// <returns><see cref="CanMinimizeWindowProperty"/> value of <paramref name="obj"/>.</returns>
         public static bool GetCanMinimizeWindow(DependencyObject obj)
         {
-            return (bool)obj.GetValue(ButtonBehavior.MinimizableProperty);
+            return (bool)obj.GetValue(ButtonBehavior.CanMinimizeWindowProperty);
         }
 
         /// <summary>
-        /// Sets <paramref name="value"/> as the <see cref="MinimizableProperty" /> value for an object.
+        /// Sets <paramref name="value"/> as the <see cref="CanMinimizeWindowProperty" /> value for an object.
         /// </summary>
-        /// <param name="obj">Object of which to set the <see cref="MinimizableProperty" /> value.</param>
-        /// <param name="value"><see cref="MinimizableProperty" /> value for <paramref name="obj"/>.</param>
+        /// <param name="obj">Object of which to set the <see cref="CanMinimizeWindowProperty" /> value.</param>
+        /// <param name="value"><see cref="CanMinimizeWindowProperty" /> value for <paramref name="obj"/>.</param>
         public static void SetCanMinimizeWindow(DependencyObject obj, bool value)
         {
-            obj.SetValue(ButtonBehavior.MinimizableProperty, value);
+            obj.SetValue(ButtonBehavior.CanMinimizeWindowProperty, value);
         }
 
         #endregion // CanMinimizeWindow Attached Property Accessors
 
         /// <summary>
-        /// Handles <see cref="MinimizableProperty" /> changes.
+        /// Handles <see cref="CanMinimizeWindowProperty" /> changes.
         /// </summary>
         /// <param name="d">Source of the change.</param>
         /// <param name="e">Event arguments.</param>

@@ -8,11 +8,7 @@ namespace Pritebex.Toolkit.Behaviors
     /// </summary>
     public static class DragDropItem
     {
-        /// <summary>
-        /// Registered under the name "IsBeingDragged" to match the GetIsBeingDragged and
-        /// SetIsBeingDragged accessors, which XAML uses to find the attached property.
-        /// </summary>
-        public static readonly DependencyProperty IsDraggingProperty =
+        public static readonly DependencyProperty IsBeingDraggedProperty =
             DependencyProperty.RegisterAttached("IsBeingDragged", typeof(bool), typeof(DragDropItem), new PropertyMetadata(false));
 
         /// <summary>
@@ -29,7 +25,7 @@ namespace Pritebex.Toolkit.Behaviors
         /// <param name="obj"><see cref="DependencyObject"/> the dependency property is requested from.</param>
         public static bool GetIsBeingDragged(DependencyObject obj)
         {
-            return (bool)obj.GetValue(IsDraggingProperty);
+            return (bool)obj.GetValue(IsBeingDraggedProperty);
         }
 
         /// <summary>
@@ -39,7 +35,7 @@ namespace Pritebex.Toolkit.Behaviors
         /// <param name="value">The new dependency property value.</param>
         public static void SetIsBeingDragged(DependencyObject obj, bool value)
         {
-            obj.SetValue(IsDraggingProperty, value);
+            obj.SetValue(IsBeingDraggedProperty, value);
         }
         #endregion IsDragging Property
 

@@ -26,7 +26,7 @@ namespace Pritebex.Toolkit.Behaviors
         /// could start a drag.
         /// </summary>
         private Point? _ptMouseDown = null;
-        private Point? _ptDargStart = null;
+        private Point? _ptDragStart = null;
         private RectangleAdorner _dragAdorner;
         /// <summary>
         /// Index of the selected item at the time of the last mouse move; the drop uses it as the
@@ -141,7 +141,7 @@ namespace Pritebex.Toolkit.Behaviors
             }
 
             // Initialize the drag that's the item under the mouse cursor.
-            _ptDargStart = ptCurrMouse;
+            _ptDragStart = ptCurrMouse;
             RectangleAdorner adorner = listView.GetAdornerWithItem(itemUnderDrag, _adornerOpacity);
 
             AdornerLayer layer = AdornerLayer.GetAdornerLayer(listView);
@@ -162,7 +162,7 @@ namespace Pritebex.Toolkit.Behaviors
             DragDropItem.SetIsBeingDragged(itemUnderDrag, false);
 
             layer.Remove(adorner);
-            _ptDargStart = null;
+            _ptDragStart = null;
             _dragAdorner = null;
         }
 
@@ -304,7 +304,7 @@ namespace Pritebex.Toolkit.Behaviors
         /// </summary>
         private void UpdateDragAdorner()
         {
-            if (_dragAdorner == null || !_ptDargStart.HasValue) {
+            if (_dragAdorner == null || !_ptDragStart.HasValue) {
                 return;
             }
 
@@ -313,14 +313,14 @@ namespace Pritebex.Toolkit.Behaviors
             Point cursorPos = UIHelper.GetMousePosition(listView);
             // Horizontal offset is relative to the drag start, while vertical is relative to the
             // item's top, so the copy follows the cursor from where it was grabbed.
-            Double offsetH = cursorPos.X - _ptDargStart.Value.X;
+            Double offsetH = cursorPos.X - _ptDragStart.Value.X;
 
             ListViewItem selectedItem = listView.GetItemOfIndex(_selectedItemIndex);
             if (selectedItem == null) {
                 return;
             }
             Point selectedItemPos = selectedItem.TranslatePoint(new Point(0.0, 0.0), listView);
-            Double actualV = selectedItemPos.Y + cursorPos.Y - _ptDargStart.Value.Y;
+            Double actualV = selectedItemPos.Y + cursorPos.Y - _ptDragStart.Value.Y;
             _dragAdorner.SetOffsets(offsetH, actualV);
         }
 

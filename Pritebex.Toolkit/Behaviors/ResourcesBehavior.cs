@@ -40,8 +40,8 @@ namespace Pritebex.Toolkit.Behaviors
             var behaviour = control.GetValue(MergeResourcesBehaviorProperty) as MergeResourcesBehavior;
             if (behaviour == null)
             {
-                var rm = GetResourceLoader();
-                behaviour = new MergeResourcesBehavior(control, rm);
+                var loader = GetResourceLoader();
+                behaviour = new MergeResourcesBehavior(control, loader);
                 control.SetValue(MergeResourcesBehaviorProperty, behaviour);
             }
             return behaviour;
@@ -106,7 +106,7 @@ namespace Pritebex.Toolkit.Behaviors
 
     internal class MergeResourcesBehavior
     {
-        private readonly IResourceLoader _rm;
+        private readonly IResourceLoader _resourceLoader;
         private readonly WeakReference _target;
         private readonly System.Collections.Generic.Dictionary<string, WeakReference> _tracks = new System.Collections.Generic.Dictionary<string, WeakReference>();
 
@@ -117,7 +117,7 @@ namespace Pritebex.Toolkit.Behaviors
             if (resourceManager == null)
                 throw new ArgumentNullException("resourceManager");
 
-            _rm = resourceManager;
+            _resourceLoader = resourceManager;
             _target = new WeakReference(control);
 
             control.Unloaded += OnTargetControlUnloaded;
@@ -157,7 +157,7 @@ namespace Pritebex.Toolkit.Behaviors
             var target = Target;
             if (target != null)
             {
-                target.FlowDirection = _rm.FlowDirection;
+                target.FlowDirection = _resourceLoader.FlowDirection;
                 return true;
             }
             return false;
@@ -220,7 +220,7 @@ namespace Pritebex.Toolkit.Behaviors
                 throw new ArgumentException("Invalid target uri.");
             }
 
-            return _rm.GetLocalizationResource(key, defaultAssembly);
+            return _resourceLoader.GetLocalizationResource(key, defaultAssembly);
         }
 
         /// <summary>
@@ -230,13 +230,13 @@ namespace Pritebex.Toolkit.Behaviors
         private void OnTargetControlUnloaded(object sender, RoutedEventArgs e)
         {
             var control = (FrameworkElement)sender;
-            var resourceManager = TargetResources;
+            var resources = TargetResources;
             foreach (var tracker in _tracks)
             {
                 var resource = (ResourceDictionary)tracker.Value.Target;
                 // This assumes TargetResources is not null; it is null when the weak target has
                 // been collected.
-                resourceManager.MergedDictionaries.Remove(resource);
+                resources.MergedDictionaries.Remove(resource);
             }
 
             control.Unloaded -= OnTargetControlUnloaded;

@@ -9,11 +9,7 @@ namespace Pritebex.Toolkit.Behaviors
     /// </summary>
     public static class UnloadBehavior
     {
-        /// <summary>
-        /// The registered name is "AutoUnloadDataContext", which matches the Get and Set accessors,
-        /// so XAML uses that name.
-        /// </summary>
-        public static readonly DependencyProperty AutoUnloadContentContextProperty =
+        public static readonly DependencyProperty AutoUnloadDataContextProperty =
             DependencyProperty.RegisterAttached(
                 "AutoUnloadDataContext",
                 typeof(bool),
@@ -21,12 +17,12 @@ namespace Pritebex.Toolkit.Behaviors
 
         public static bool GetAutoUnloadDataContext(DependencyObject obj)
         {
-            return (bool)obj.GetValue(AutoUnloadContentContextProperty);
+            return (bool)obj.GetValue(AutoUnloadDataContextProperty);
         }
 
         public static void SetAutoUnloadDataContext(DependencyObject obj, bool value)
         {
-            obj.SetValue(AutoUnloadContentContextProperty, value);
+            obj.SetValue(AutoUnloadDataContextProperty, value);
         }
 
         private static void OnAutoUnloadDataContextChanged(DependencyObject d,

@@ -156,7 +156,7 @@ namespace Pritebex.Toolkit.Behaviors
 					// Only the resize edges and corners are rewritten as HTBORDER, so the cursor
 					// never offers resizing.
 					handled = true;
-					int result = ((IntPtr) SafeNativeMethods.DefWindowProc(hwnd, msg, wParam, lParam)).ToInt32();
+					int result = SafeNativeMethods.DefWindowProc(hwnd, msg, wParam, lParam).ToInt32();
 					switch (result)
 					{
 						case SafeNativeMethods.HTLEFT:
@@ -685,12 +685,12 @@ namespace Pritebex.Toolkit.Behaviors
 		{
 			DependencyObject element = (DependencyObject) sender;
 			long currentTicks = DateTime.Now.Ticks;
-			long maximizeOrNotTicks = GetMouseLeftButtonDownTicks(element);
+			long previousTicks = GetMouseLeftButtonDownTicks(element);
 			Window window = UIHelper.FindVisualParent<Window>(element);
 
 			// Double Left Click Interval shall be 231 ms. 
 			// Ref: http://msdn.microsoft.com/en-us/library/aa969478(VS.85).aspx
-			if ((currentTicks - maximizeOrNotTicks) <= 2310000)
+			if ((currentTicks - previousTicks) <= 2310000)
 			{
 				if ((window.ResizeMode == ResizeMode.CanResize)
 					|| (window.ResizeMode == ResizeMode.CanResizeWithGrip))

@@ -178,9 +178,9 @@ namespace Pritebex.Toolkit.Controls
                     int index = Array.IndexOf(_textBoxs, textBox) - 1;
                     if (index >= 0)
                     {
-                        TextBox nexTextBox = _textBoxs[index];
-                        nexTextBox.Focus();
-                        nexTextBox.CaretIndex = nexTextBox.Text == null ? 0 : nexTextBox.Text.Length;
+                        TextBox previousTextBox = _textBoxs[index];
+                        previousTextBox.Focus();
+                        previousTextBox.CaretIndex = previousTextBox.Text == null ? 0 : previousTextBox.Text.Length;
                         e.Handled = true;
                     }
                 }
@@ -192,9 +192,9 @@ namespace Pritebex.Toolkit.Controls
                     int index = Array.IndexOf(_textBoxs, textBox) + 1;
                     if (index > 0 && index < _textBoxs.Length)
                     {
-                        TextBox nexTextBox = _textBoxs[index];
-                        nexTextBox.Focus();
-                        nexTextBox.CaretIndex = nexTextBox.Text == null ? 0 : nexTextBox.Text.Length;
+                        TextBox nextTextBox = _textBoxs[index];
+                        nextTextBox.Focus();
+                        nextTextBox.CaretIndex = nextTextBox.Text == null ? 0 : nextTextBox.Text.Length;
                         e.Handled = true;
                     }
                 }
@@ -206,9 +206,9 @@ namespace Pritebex.Toolkit.Controls
                 int index = Array.IndexOf(_textBoxs, sender) + 1;
                 if (index > 0 && index < _textBoxs.Length)
                 {
-                    TextBox nexTextBox = _textBoxs[index];
-                    nexTextBox.Focus();
-                    nexTextBox.CaretIndex = nexTextBox.Text == null ? 0 : nexTextBox.Text.Length;
+                    TextBox nextTextBox = _textBoxs[index];
+                    nextTextBox.Focus();
+                    nextTextBox.CaretIndex = nextTextBox.Text == null ? 0 : nextTextBox.Text.Length;
                     e.Handled = true;
                 }
             }

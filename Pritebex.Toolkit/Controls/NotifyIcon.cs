@@ -31,8 +31,8 @@ namespace Pritebex.Toolkit.Controls
 
         System.Windows.Forms.NotifyIcon _notifyIcon;
         HwndSource _hwndSource;
-        MouseButtonEventHandler _NotifyIconMouseClick;
-        MouseButtonEventHandler _MouseDoubleClick;
+        MouseButtonEventHandler _mouseClick;
+        MouseButtonEventHandler _mouseDoubleClick;
         readonly Queue<CachedIconEntry> _iconCache = new Queue<CachedIconEntry>();
         DispatcherDelayOperation _delayedMouseLeftButtonClickOperation;
 
@@ -124,9 +124,9 @@ namespace Pritebex.Toolkit.Controls
             else
             {
                 var sri = Application.GetResourceStream(uri);
-                using (System.IO.Stream iconStrearm = sri.Stream)
+                using (System.IO.Stream iconStream = sri.Stream)
                 {
-                    drawingIcon = new System.Drawing.Icon(iconStrearm);
+                    drawingIcon = new System.Drawing.Icon(iconStream);
                 }
             }
 
@@ -253,28 +253,28 @@ namespace Pritebex.Toolkit.Controls
         {
             add
             {
-                MouseButtonEventHandler handler = _NotifyIconMouseClick;
-                MouseButtonEventHandler newHandler;
+                MouseButtonEventHandler handler = _mouseClick;
+                MouseButtonEventHandler currentHandler;
                 do
                 {
-                    newHandler = handler;
-                    MouseButtonEventHandler value2 = (MouseButtonEventHandler)Delegate.Combine(newHandler, value);
-                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _NotifyIconMouseClick, value2, newHandler);
+                    currentHandler = handler;
+                    MouseButtonEventHandler newHandler = (MouseButtonEventHandler)Delegate.Combine(currentHandler, value);
+                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _mouseClick, newHandler, currentHandler);
                 }
-                while (handler != newHandler);
+                while (handler != currentHandler);
             }
 
             remove
             {
-                MouseButtonEventHandler handler = _NotifyIconMouseClick;
-                MouseButtonEventHandler newHandler;
+                MouseButtonEventHandler handler = _mouseClick;
+                MouseButtonEventHandler currentHandler;
                 do
                 {
-                    newHandler = handler;
-                    MouseButtonEventHandler value2 = (MouseButtonEventHandler)Delegate.Remove(newHandler, value);
-                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _NotifyIconMouseClick, value2, newHandler);
+                    currentHandler = handler;
+                    MouseButtonEventHandler newHandler = (MouseButtonEventHandler)Delegate.Remove(currentHandler, value);
+                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _mouseClick, newHandler, currentHandler);
                 }
-                while (handler != newHandler);
+                while (handler != currentHandler);
             }
         }
 
@@ -282,28 +282,28 @@ namespace Pritebex.Toolkit.Controls
         {
             add
             {
-                MouseButtonEventHandler handler = _MouseDoubleClick;
-                MouseButtonEventHandler newHandler;
+                MouseButtonEventHandler handler = _mouseDoubleClick;
+                MouseButtonEventHandler currentHandler;
                 do
                 {
-                    newHandler = handler;
-                    MouseButtonEventHandler value2 = (MouseButtonEventHandler)Delegate.Combine(newHandler, value);
-                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _MouseDoubleClick, value2, newHandler);
+                    currentHandler = handler;
+                    MouseButtonEventHandler newHandler = (MouseButtonEventHandler)Delegate.Combine(currentHandler, value);
+                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _mouseDoubleClick, newHandler, currentHandler);
                 }
-                while (handler != newHandler);
+                while (handler != currentHandler);
             }
 
             remove
             {
-                MouseButtonEventHandler handler = _MouseDoubleClick;
-                MouseButtonEventHandler newHandler;
+                MouseButtonEventHandler handler = _mouseDoubleClick;
+                MouseButtonEventHandler currentHandler;
                 do
                 {
-                    newHandler = handler;
-                    MouseButtonEventHandler value2 = (MouseButtonEventHandler)Delegate.Remove(newHandler, value);
-                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _MouseDoubleClick, value2, newHandler);
+                    currentHandler = handler;
+                    MouseButtonEventHandler newHandler = (MouseButtonEventHandler)Delegate.Remove(currentHandler, value);
+                    handler = Interlocked.CompareExchange<MouseButtonEventHandler>(ref _mouseDoubleClick, newHandler, currentHandler);
                 }
-                while (handler != newHandler);
+                while (handler != currentHandler);
             }
         }
 
@@ -313,7 +313,7 @@ namespace Pritebex.Toolkit.Controls
             // suppresses the window its first click scheduled, when the delay outlasts the double
             // click.
             DelayedMouseLeftButtonClickOperation = null;
-            MouseButtonEventHandler doubleClick = _MouseDoubleClick;
+            MouseButtonEventHandler doubleClick = _mouseDoubleClick;
             if (doubleClick != null)
             {
                 // The timestamp is 0. Only the button is carried over from the Windows Forms
@@ -330,11 +330,11 @@ namespace Pritebex.Toolkit.Controls
             // ContextWindow therefore reacts to the other buttons only.
             if (e.Button == System.Windows.Forms.MouseButtons.Right)
             {
-                TryOpenConextMenu();
+                TryOpenContextMenu();
                 return;
             }
 
-            MouseButtonEventHandler click = _NotifyIconMouseClick;
+            MouseButtonEventHandler click = _mouseClick;
             if (click != null)
             {
                 var args = new MouseButtonEventArgs(InputManager.Current.PrimaryMouseDevice, 0, GetMouseButton(e.Button));
@@ -342,7 +342,7 @@ namespace Pritebex.Toolkit.Controls
             }
         }
 
-        private bool TryOpenConextMenu()
+        private bool TryOpenContextMenu()
         {
             if (ContextMenu != null)
             {
@@ -477,7 +477,7 @@ namespace Pritebex.Toolkit.Controls
                     // disabled windows do nothing.
                     if (window.WindowStartupLocation == WindowStartupLocation.Manual)
                     {
-                        TryOpenConextMenu();
+                        TryOpenContextMenu();
                     }
                 }
             }

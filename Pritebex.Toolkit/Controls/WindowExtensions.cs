@@ -60,7 +60,7 @@ namespace Pritebex.Toolkit.Controls {
 
 				// Places the window again whenever its size changes, since its height is only
 				// known after layout.
-				sizeChanged = (s2, e2) => RepositeTrayWindow(window, position);
+				sizeChanged = (s2, e2) => RepositionTrayWindow(window, position);
 				deactivated = delegate {
 					window.Deactivated -= deactivated;
 					window.SizeChanged -= sizeChanged;
@@ -76,7 +76,7 @@ namespace Pritebex.Toolkit.Controls {
 					// hidden before it has been focused.
 					window.Deactivated += deactivated;
 
-					RepositeTrayWindow(window, position);
+					RepositionTrayWindow(window, position);
 					window.ForceBringToForeground();
 				};
 				window.SizeChanged += sizeChanged;
@@ -89,7 +89,7 @@ namespace Pritebex.Toolkit.Controls {
 			}
 		}
 
-		private static void RepositeTrayWindow(Window window, Point position) {
+		private static void RepositionTrayWindow(Window window, Point position) {
 			var bounds = SystemParameters.WorkArea;
 			// With the Aero border on, the window is kept 10 px from the work-area edge.
 			var delta = WindowBehavior.GetIsAeroBorderEnabled(window) ? 10 : 0;

@@ -7,8 +7,8 @@ namespace Pritebex.Toolkit.Navigability
 	public static class NavigationServiceExtensions
 	{
 		/// <summary>
-		/// Number passed to NavigationRequestPost.Express on each retry; the unit is not shown
-		/// here.
+		/// Milliseconds for which NavigationRequestPost.Express posts a request again while its
+		/// handler is not there yet.
 		/// </summary>
 		private const Int32 MAX_POST_NAVIGATION_TIME = 1000;
 

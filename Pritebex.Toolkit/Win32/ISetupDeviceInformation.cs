@@ -8,6 +8,6 @@ namespace Pritebex.Toolkit.Win32 {
         string Manufacturer { get; }
         string Description { get; }
         string ObjectName { get; }
-        int UNumber { get; }
+        int UINumber { get; }
     }
 }

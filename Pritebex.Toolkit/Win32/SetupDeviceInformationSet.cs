@@ -18,10 +18,10 @@ namespace Pritebex.Toolkit.Win32
             // The handle is wrapped even when the call fails; the failure result
             // (INVALID_HANDLE_VALUE) and zero count as invalid, so nothing is destroyed for them
             // and enumeration then yields no items.
-            _h = new SafeSetupDeviceInformationSetHandle(SafeNativeMethods.SetupDiGetClassDevsEx(ref classId, enumerator, IntPtr.Zero, (uint)filterType, IntPtr.Zero, null, IntPtr.Zero));
+            _handle = new SafeSetupDeviceInformationSetHandle(SafeNativeMethods.SetupDiGetClassDevsEx(ref classId, enumerator, IntPtr.Zero, (uint)filterType, IntPtr.Zero, null, IntPtr.Zero));
         }
 
-        public System.Runtime.InteropServices.SafeHandle Handle { get { return _h; } }
+        public System.Runtime.InteropServices.SafeHandle Handle { get { return _handle; } }
 
         /// <summary>
         /// Method that causes information to be enumarted
@@ -55,13 +55,13 @@ namespace Pritebex.Toolkit.Win32
             return GetEnumerator();
         }
 
-        private readonly SafeSetupDeviceInformationSetHandle _h;
+        private readonly SafeSetupDeviceInformationSetHandle _handle;
 
         #region IDisposable Members
 
         public void Dispose()
         {
-            _h.Dispose();
+            _handle.Dispose();
         }
 
         #endregion
@@ -86,7 +86,7 @@ namespace Pritebex.Toolkit.Win32
             {
                 // Any failure, not only the end of the list, is reported as
                 // IndexOutOfRangeException and so ends enumeration early.
-                if (!SafeNativeMethods.SetupDiEnumDeviceInfo(dis._h.DangerousGetHandle(), index, ref _did))
+                if (!SafeNativeMethods.SetupDiEnumDeviceInfo(dis._handle.DangerousGetHandle(), index, ref _did))
                     throw new IndexOutOfRangeException();
                 _dis = dis;
             }
@@ -107,9 +107,9 @@ namespace Pritebex.Toolkit.Win32
             /// The unsigned value is cast to int, so values above int.MaxValue come out negative; a
             /// missing value gives 0.
             /// </summary>
-            public int UNumber { get { return (int)GetRegistryProperty(SafeNativeMethods.SPDRP.SPDRP_UI_NUMBER, 0u); } }
+            public int UINumber { get { return (int)GetRegistryProperty(SafeNativeMethods.SPDRP.SPDRP_UI_NUMBER, 0u); } }
 
-            private IntPtr _disHandle { get { return _dis._h.DangerousGetHandle(); } }
+            private IntPtr DeviceInfoSetHandle { get { return _dis._handle.DangerousGetHandle(); } }
 
             #endregion
 
@@ -121,7 +121,7 @@ namespace Pritebex.Toolkit.Win32
             {
                 uint propType;
                 uint regSize;
-                if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(_disHandle, ref _did, (uint)property, out propType, IntPtr.Zero, 0, out regSize))
+                if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(DeviceInfoSetHandle, ref _did, (uint)property, out propType, IntPtr.Zero, 0, out regSize))
                 {
                     // With no buffer the call is expected to fail with ERROR_INSUFFICIENT_BUFFER;
                     // any other error or a zero size means the property cannot be read.
@@ -137,7 +137,7 @@ namespace Pritebex.Toolkit.Win32
                 IntPtr data = Marshal.AllocHGlobal((int)regSize);
                 try
                 {
-                    if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(_disHandle, ref _did, (uint)property, out propType, data, regSize, out regSize))
+                    if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(DeviceInfoSetHandle, ref _did, (uint)property, out propType, data, regSize, out regSize))
                     {
                         return fallbackValue;
                     }
@@ -156,7 +156,7 @@ namespace Pritebex.Toolkit.Win32
             {
                 uint propType;
                 uint regSize;
-                if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(_disHandle, ref _did, (uint)property, out propType, IntPtr.Zero, 0, out regSize))
+                if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(DeviceInfoSetHandle, ref _did, (uint)property, out propType, IntPtr.Zero, 0, out regSize))
                 {
                     if (Marshal.GetLastWin32Error() != ErrorInsufficientBuffer || regSize == 0)
                         return fallbackValue;
@@ -170,7 +170,7 @@ namespace Pritebex.Toolkit.Win32
                 IntPtr data = Marshal.AllocHGlobal((int)regSize);
                 try
                 {
-                    if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(_disHandle, ref _did, (uint)property, out propType, data, regSize, out regSize))
+                    if (!SafeNativeMethods.SetupDiGetDeviceRegistryProperty(DeviceInfoSetHandle, ref _did, (uint)property, out propType, data, regSize, out regSize))
                     {
                         return fallbackValue;
                     }

@@ -49,19 +49,15 @@ namespace Pritebex.Toolkit.Wizards
             obj.SetValue(WizardIconProperty, value);
         }
 
-        /// <summary>
-        /// The field name differs from the registered name "CanEscape". Bindings and XAML use
-        /// "CanEscape".
-        /// </summary>
-        public static readonly DependencyProperty MyPropertyProperty =
+        public static readonly DependencyProperty CanEscapeProperty =
         DependencyProperty.Register("CanEscape", typeof(bool), typeof(WizardWindow),
                                     new PropertyMetadata(true));
 
 
         public bool CanEscape
         {
-            get { return (bool)GetValue(MyPropertyProperty); }
-            set { SetValue(MyPropertyProperty, value); }
+            get { return (bool)GetValue(CanEscapeProperty); }
+            set { SetValue(CanEscapeProperty, value); }
         }
 
         /// <summary>
