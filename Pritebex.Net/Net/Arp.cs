@@ -97,10 +97,9 @@ namespace Pritebex.Net
             {
                 InterfaceArp current = null;
                 string arpResult = GetARPResult();
-                string line = arpResult;
                 // Splitting on both characters yields empty strings between them, which are
                 // skipped below.
-                foreach (string s in line.Split(new char[] { '\n', '\r' }))
+                foreach (string s in arpResult.Split(new char[] { '\n', '\r' }))
                 {
                     if (string.IsNullOrEmpty(s) == false)
                     {

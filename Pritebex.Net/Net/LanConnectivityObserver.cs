@@ -24,7 +24,7 @@ namespace Pritebex.Net
         {
         }
 
-        protected override void OnOnNetworkListManagerInitialized()
+        protected override void OnNetworkListManagerInitialized()
         {
             // Runs on the worker thread, so the first value is set before construction returns.
             UpdateIsConnected();

@@ -105,7 +105,7 @@ namespace Pritebex.Net
             _ = Dispatcher.CurrentDispatcher;
 
             _networkListManager = new NetworkListManagerClass();
-            NetworkEventsSink.Advise(_networkListManager, new NetworkEventsSink(OnNetworkManagerNetworkAdded, OnNetworkManagerNetworkDeleted, (id, c) => { OnNetworkManagerNetworkConnectivityChanged(id, c); OnNetworkManagerNetworkConnectivityChanged2(id, c); }));
+            NetworkEventsSink.Advise(_networkListManager, new NetworkEventsSink(OnNetworkManagerNetworkAdded, OnNetworkManagerNetworkDeleted, (id, c) => { OnNetworkManagerNetworkConnectivityChanged(id, c); UpdateConnectivityOnNetworkConnectivityChanged(id, c); }));
 
             UpdateConnectivity();
             UpdateIsConnectedToInternet();
@@ -223,7 +223,7 @@ namespace Pritebex.Net
         /// Queues UpdateConnectivity on the worker's dispatcher, which then posts the event to the
         /// creator.
         /// </summary>
-        private void OnNetworkManagerNetworkConnectivityChanged2(Guid networkId, NLM_CONNECTIVITY newConnectivity)
+        private void UpdateConnectivityOnNetworkConnectivityChanged(Guid networkId, NLM_CONNECTIVITY newConnectivity)
         {
             // HACK:the first ConnectivityChanged event arrives late (Wireless adapter can not find AP before ConnectivityChanged was raised)
             Dispatcher dispatcher = Dispatcher.FromThread(_worker);

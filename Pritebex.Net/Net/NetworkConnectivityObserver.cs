@@ -83,15 +83,15 @@ namespace Pritebex.Net
 
         private void OnNetworkListManager(object parameter)
         {
-            var isConnectedResetEvent = (ManualResetEvent) parameter;
+            var started = (ManualResetEvent) parameter;
             _networkListManager = new NetworkListManagerClass();
-            OnOnNetworkListManagerInitialized();
-            isConnectedResetEvent.Set();
+            OnNetworkListManagerInitialized();
+            started.Set();
             // Pumps messages on the apartment thread until Dispose shuts the dispatcher down.
             Dispatcher.Run();
         }
 
-        protected abstract void OnOnNetworkListManagerInitialized();
+        protected abstract void OnNetworkListManagerInitialized();
 
         public void Dispose()
         {

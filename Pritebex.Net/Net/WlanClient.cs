@@ -51,17 +51,17 @@ namespace Pritebex.Net
         /// <param name="notificationSource"></param>
         public WlanClient(WlanNotificationSource notificationSource)
         {
-            IntPtr zero = IntPtr.Zero;
+            IntPtr clientHandle = IntPtr.Zero;
             uint pdwNegotiatedVersion = 0;
             // Requests version 2 of the Native Wifi API; the negotiated version is read into a
             // local and not kept. The handle is stored only after a zero result, so a failed open
             // leaves no handle for Dispose to close.
-            uint error = SafeNativeMethods.WlanOpenHandle(2, IntPtr.Zero, out pdwNegotiatedVersion, out zero);
+            uint error = SafeNativeMethods.WlanOpenHandle(SafeNativeMethods.WLAN_API_VERSION_2_0, IntPtr.Zero, out pdwNegotiatedVersion, out clientHandle);
             if (error != 0)
             {
                 throw new WlanException(error, "Failed to open the handle.");
             }
-            this._handle = zero;
+            this._handle = clientHandle;
             this._notificationSource = notificationSource;
         }
 
@@ -178,7 +178,7 @@ namespace Pritebex.Net
                 uint error = SafeNativeMethods.WlanRegisterNotification(this._handle, (int)this._notificationSource, true, callback, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
                 // An invalid handle makes the subscription quietly report false instead of
                 // throwing.
-                if (error == 6) // ERROR_INVALID_HANDLE
+                if (error == SafeNativeMethods.ERROR_INVALID_HANDLE)
                 {
                     return false;
                 }
@@ -204,7 +204,7 @@ namespace Pritebex.Net
                 // A source of zero with a null callback turns off all notifications on this
                 // handle.
                 uint error = SafeNativeMethods.WlanRegisterNotification(this._handle, 0, true, null, IntPtr.Zero, IntPtr.Zero, IntPtr.Zero);
-                if (error == 6) // ERROR_INVALID_HANDLE
+                if (error == SafeNativeMethods.ERROR_INVALID_HANDLE)
                 {
                     return false;
                 }
@@ -375,12 +375,12 @@ namespace Pritebex.Net
         [SuppressMessage("Microsoft.Security", "CA2122:DoNotIndirectlyExposeMethodsWithLinkDemands")]
         public WlanHostedNetworkConnectionSettings QueryHostedNetworkConnectionSettings()
         {
-            uint pdwDataSize = 0;
+            uint wlanOpcodeValueType = 0;
             IntPtr ppData = IntPtr.Zero;
-            int wlanOpcodeValueType = 0;
+            int pdwDataSize = 0;
             uint error = SafeNativeMethods.WlanHostedNetworkQueryProperty(
                 this._handle, SafeNativeMethods.WLAN_HOSTED_NETWORK_OPCODE.wlan_hosted_network_opcode_connection_settings,
-                out wlanOpcodeValueType, out ppData, out pdwDataSize, IntPtr.Zero);
+                out pdwDataSize, out ppData, out wlanOpcodeValueType, IntPtr.Zero);
             if (error != (uint)Win32ErrorCode.ERROR_SUCCESS)
             {
                 throw new WlanException(error, "Failed to query hosted network connection settings.");

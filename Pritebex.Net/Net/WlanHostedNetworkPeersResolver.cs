@@ -24,7 +24,7 @@ namespace Pritebex.Net
         /// Must run on the creating thread, because it clears the observable collection that bound
         /// views watch.
         /// </summary>
-        public void Update(WlanHostedNetworkPeerState[] pss)
+        public void Update(WlanHostedNetworkPeerState[] peerStates)
         {
             // Stops any earlier retry loop first, so stale indexes are never applied to the new
             // list.
@@ -37,21 +37,21 @@ namespace Pritebex.Net
                 _peers.Clear();
             }
 
-            if (pss != null)
+            if (peerStates != null)
             {
                 int index = 0;
                 var unresolvedPeerIndexes = new List<int>();
 
-                foreach (var ps in pss)
+                foreach (var peerState in peerStates)
                 {
                     // Null entries are skipped without using an index, so the indexes match
                     // positions in _peers.
-                    if (ps == null)
+                    if (peerState == null)
                     {
                         continue;
                     }
 
-                    var peer = new WlanHostedNetworkPeer(ps.MacAddress);
+                    var peer = new WlanHostedNetworkPeer(peerState.MacAddress);
                     _peers.Add(peer);
 
                     // Update returns false until a host name resolves; the first attempt happens

@@ -293,7 +293,7 @@ namespace Pritebex.Net
             // The fields are read at fixed byte offsets that follow the native status layout:
             // state at 0, GUID at 4 to 19, BSSID at 20, PHY type at 28, frequency at 32, peer
             // count at 36, peers from 40.
-            this.State = (WlanHostedNetworkState)(uint)Marshal.ReadInt32(pHostedNetworkStatus, 0);
+            this.State = (WlanHostedNetworkState)Marshal.ReadInt32(pHostedNetworkStatus, 0);
             // The GUID is built field by field from offset 4; for example, the first of its last
             // eight bytes is at 0x10-4 = 12, and the last is at 0x17-4 = 19.
             this.IPDeviceId = new Guid(Marshal.ReadInt32(pHostedNetworkStatus, 4), Marshal.ReadInt16(pHostedNetworkStatus, 8),
@@ -303,7 +303,7 @@ namespace Pritebex.Net
             // Dot11MacAddress declares eight bytes, so this read also covers the two bytes after
             // the 6-byte BSSID, at offsets 26 and 27.
             this.Bssid = (Dot11MacAddress)Marshal.PtrToStructure(pHostedNetworkStatus + 20, typeof(Dot11MacAddress));
-            this.PhyType = (Dot11PhyType)(uint)Marshal.ReadInt32(pHostedNetworkStatus, 28);
+            this.PhyType = (Dot11PhyType)Marshal.ReadInt32(pHostedNetworkStatus, 28);
             this.ChannelFrequency = (uint)Marshal.ReadInt32(pHostedNetworkStatus, 0x20);
             uint numberOfPeers = (uint)Marshal.ReadInt32(pHostedNetworkStatus, 0x24);
             this.PeerList = new WlanHostedNetworkPeerState[numberOfPeers];
