@@ -337,10 +337,10 @@ namespace Pritebex.DCWiFiDisplay
 
 		// Index 0 is written first. For this to round-trip, GetByteOf index 0 must give the byte
 		// that the reader places in the high bits.
-		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, (int)0);
-		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, (int)1);
-		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, (int)2);
-		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, (int)3);
+		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, 0);
+		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, 1);
+		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, 2);
+		buffer[start++] = DCWFDInfoSubElement.GetByteOf(val32, 3);
 
 		// native resolution refresh rate values
 		//
@@ -382,8 +382,8 @@ namespace Pritebex.DCWiFiDisplay
 		 // 44.
 		 buffer[start++] = (Byte)(latencyField);
 
-		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(minSliceSizeField), (int)0);
-		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(minSliceSizeField), (int)1);
+		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(minSliceSizeField), 0);
+		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(minSliceSizeField), 1);
 
 		UInt16 temp16;
 		 temp16 = 0;
@@ -392,8 +392,8 @@ namespace Pritebex.DCWiFiDisplay
 		 temp16 |= (UInt16)(sliceEncodingParAllowedNumberSlicesPerPictureMinus1 & (UInt16)(SliceEncodingBitMaps.MaxSlicesPerPicture));
 		 temp16 |= (UInt16)(((UInt16)sliceEncodingParRatioOfMaxMinSliceSize << 10) & (UInt16)(SliceEncodingBitMaps.RatioMaxMin));
 
-		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(temp16), (int)0);
-		 buffer[start++] = DCWFDInfoSubElement.GetByteOf((UInt16)(temp16), (int)1);
+		 buffer[start++] = DCWFDInfoSubElement.GetByteOf(temp16, 0);
+		 buffer[start++] = DCWFDInfoSubElement.GetByteOf(temp16, 1);
 
 		val8 = 0;
 		if (AddElement == videoFrameRateControlSupported)

@@ -46,7 +46,7 @@ namespace Pritebex.DCWiFiDisplay
 
         internal override byte SubElementId() 
         {
-            byte subelementid = (byte)1;
+            byte subelementid = 1;
             return subelementid;
         }
 

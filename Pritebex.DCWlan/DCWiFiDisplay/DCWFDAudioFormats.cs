@@ -167,10 +167,10 @@ namespace Pritebex.DCWiFiDisplay
       val32 = 0;
       if (AddElement == LPCMModesSupport2ChannelLPCMAudio) 	val32 |= (UInt32)(LPCMModesBitMaps.LPCMModesSupport2ChannelLPCMAudio);
       if (AddElement == LPCMModesSupportOtherAudioFormat) 	val32 |= (UInt32)(LPCMModesBitMaps.LPCMModesSupportOtherAudioFormat);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)0);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)1);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)2);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)3);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 0);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 1);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 2);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 3);
       // Only the low 8 bits of the latency are kept. For example, 260 is written as 4.
       buffer[start++] = 	(Byte)(LPCMDecoderLatency);
 
@@ -181,10 +181,10 @@ namespace Pritebex.DCWiFiDisplay
       if (AddElement == ACCModesSupport6Channel) 			val32 |= (UInt32)(ACCModesBitMaps.ACCModesSupport6Channel);
       if (AddElement == ACCModesSupport8Channel) 			val32 |= (UInt32)(ACCModesBitMaps.ACCModesSupport8Channel);
 
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)0);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)1);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)2);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)3);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 0);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 1);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 2);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 3);
 
       buffer[start++] = 	(Byte)(ACCDecoderLatency);
 
@@ -195,10 +195,10 @@ namespace Pritebex.DCWiFiDisplay
       if (AddElement == AC3ModesSupport4Channel) 			val32 |= (UInt32)(AC3ModesBitMaps.AC3ModesSupport4Channel);
       if (AddElement == AC3ModesSupport6Channel) 			val32 |= (UInt32)(AC3ModesBitMaps.AC3ModesSupport6Channel);
 
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)0);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)1);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)2);
-      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, (int)3);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 0);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 1);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 2);
+      buffer[start++] = 	DCWFDInfoSubElement.GetByteOf(val32, 3);
 
       buffer[start++] = 	(Byte)(AC3DecoderLatency);
 

@@ -72,7 +72,7 @@ namespace Pritebex.DCWiFiDisplay
 
         internal override byte SubElementId() 
         {
-            byte subelementid = (byte)6;
+            byte subelementid = 6;
             return subelementid;
         }
         internal byte GetCoupledSinkStatus()

@@ -123,7 +123,7 @@ namespace Pritebex.DCWiFiDisplay
 
         internal override byte SubElementId() 
         {
-            byte subelementid = (byte)0;
+            byte subelementid = 0;
             return subelementid;
         }
         

@@ -108,8 +108,8 @@ namespace Pritebex.DCWiFiDisplay
 	if (AddElement == extendedCapabilityTDLSPersistentBSSIDSupported) val16 |= (ushort)(ExtendedCapabilityBitMaps.ExtendedCapabilityTDLSPersistentBSSIDSupported);
 	 // Index 0 is written first. The reader treats the first byte as the high byte, so
 	 // round-tripping depends on GetByteOf index 0 returning that byte.
-	 buffer[start++] = DCWFDInfoSubElement.GetByteOf(val16, (int)0);
-	 buffer[start++] = DCWFDInfoSubElement.GetByteOf(val16, (int)1);		
+	 buffer[start++] = DCWFDInfoSubElement.GetByteOf(val16, 0);
+	 buffer[start++] = DCWFDInfoSubElement.GetByteOf(val16, 1);		
         return (buffer);
       }
     }

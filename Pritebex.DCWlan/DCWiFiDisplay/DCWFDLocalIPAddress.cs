@@ -23,8 +23,6 @@ namespace Pritebex.DCWiFiDisplay
       protected override bool InitObjectFromByteArray(byte[] displayIEs, int start, int len)
       {
       byte[] localIP = null;
-      Exception errorException = null;
-      String local = null;
 
       if (!base.InitObjectFromByteArray(displayIEs, start, len))
         return (false);
@@ -52,12 +50,10 @@ namespace Pritebex.DCWiFiDisplay
       {
 	    // IPAddress will throw exception if invalid
       ipAddress = new IPAddress(localIP);
-      local=ipAddress.ToString();
       }
       catch (Exception e)
       {
-        errorException = e;
-        Debug.WriteLine("Error when parsing LocalIPAddress:" + errorException.Message);
+        Debug.WriteLine("Error when parsing LocalIPAddress:" + e.Message);
       }
       return (true);
 

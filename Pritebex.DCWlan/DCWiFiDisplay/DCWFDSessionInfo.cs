@@ -13,7 +13,7 @@ namespace Pritebex.DCWiFiDisplay {
 		[return: MarshalAs(UnmanagedType.U1)]
 		protected override bool InitObjectFromByteArray(byte [] displayIEs, int start,int len)
 		{
-			int iter;
+			int descriptorLength;
 
 			if(false == base.InitObjectFromByteArray(displayIEs,start,len))
 				return false;
@@ -32,20 +32,20 @@ namespace Pritebex.DCWiFiDisplay {
 
 			// Each descriptor gets its own length byte, so a descriptor of a different size can
 			// still be stepped over.
-			iter = displayIEs[start++];		// Inorder to include every Desciptors (of each device) sub-elemnt Length for future's changes
+			descriptorLength = displayIEs[start++];		// Inorder to include every Desciptors (of each device) sub-elemnt Length for future's changes
 
 			DCWFDDeviceInfoDescriptor descriptor = null;
 			// A descriptor is parsed only while its full length fits in this sub-element; the next
 			// length byte is read only if one byte is left after it.
-			while((start+iter) <= end)
+			while((start+descriptorLength) <= end)
 			{
-				descriptor = new DCWFDDeviceInfoDescriptor(displayIEs, start,iter);
+				descriptor = new DCWFDDeviceInfoDescriptor(displayIEs, start,descriptorLength);
 				this.descriptorSet.Add(descriptor);
 
-				if((start+iter+1)<= end)
+				if((start+descriptorLength+1)<= end)
 				{
-					start += iter;
-					iter = displayIEs[start++];
+					start += descriptorLength;
+					descriptorLength = displayIEs[start++];
 				}
 				else
 					break;

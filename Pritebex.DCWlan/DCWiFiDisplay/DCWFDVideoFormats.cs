@@ -455,39 +455,39 @@ namespace Pritebex.DCWiFiDisplay
            
             bitMaps=0;
             if(this.CEAResolutionRefreshRate640x480P60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate640x480P60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate640x480P60;
             if(this.CEAResolutionRefreshRate720x480P60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate720x480P60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate720x480P60;
             if(this.CEAResolutionRefreshRate720x480I60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate720x480I60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate720x480I60;
             if(this.CEAResolutionRefreshRate720x576P50==tv)
-                bitMaps |=(uint)(uint)CEABitMaps.CEAResolutionRefreshRate720x576P50;
+                bitMaps |=(uint)CEABitMaps.CEAResolutionRefreshRate720x576P50;
             if(this.CEAResolutionRefreshRate720x576I50==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate720x576I50;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate720x576I50;
             if(this.CEAResolutionRefreshRate1280x720P30==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1280x720P30;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1280x720P30;
             if(this.CEAResolutionRefreshRate1280x720P60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1280x720P60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1280x720P60;
             if(this.CEAResolutionRefreshRate1920x1080P30==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P30;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P30;
             if(this.CEAResolutionRefreshRate1920x1080P60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P60;
             if(this.CEAResolutionRefreshRate1920x1080I60==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080I60;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080I60;
             if(this.CEAResolutionRefreshRate1280x720P25==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1280x720P25;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1280x720P25;
             if(this.CEAResolutionRefreshRate1280x720P50==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1280x720P50;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1280x720P50;
             if(this.CEAResolutionRefreshRate1920x1080P25==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P25;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P25;
             if(this.CEAResolutionRefreshRate1920x1080P50==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P50;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P50;
             if(this.CEAResolutionRefreshRate1920x1080I50==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080I50;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080I50;
             if(this.CEAResolutionRefreshRate1280x720P24==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1280x720P24;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1280x720P24;
             if(this.CEAResolutionRefreshRate1920x1080P24==tv)
-                bitMaps |= (uint)(uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P24;
+                bitMaps |= (uint)CEABitMaps.CEAResolutionRefreshRate1920x1080P24;
 
             // The 4-byte map is handed to GetByteOf with byte indexes 0 to 3. The byte order then
             // depends on GetByteOf and must match the most-significant-first order the parser
@@ -503,65 +503,65 @@ namespace Pritebex.DCWiFiDisplay
 
             bitMaps=0;
             if(this.VESAResolutionRefreshRate800x600P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate800x600P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate800x600P30;
             if(this.VESAResolutionRefreshRate800x600P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate800x600P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate800x600P60;
             if(this.VESAResolutionRefreshRate1024x768P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1024x768P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1024x768P30;
             if(this.VESAResolutionRefreshRate1024x768P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1024x768P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1024x768P60;
             if(this.VESAResolutionRefreshRate1152x864P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1152x864P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1152x864P30;
             if(this.VESAResolutionRefreshRate1152x864P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1152x864P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1152x864P60;
             if(this.VESAResolutionRefreshRate1280x768P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x768P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x768P30;
             if(this.VESAResolutionRefreshRate1280x768P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x768P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x768P60;
             if(this.VESAResolutionRefreshRate1280x800P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x800P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x800P30;
             if(this.VESAResolutionRefreshRate1280x800P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x800P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x800P60;
             if(this.VESAResolutionRefreshRate1360x768P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1360x768P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1360x768P30;
             if(this.VESAResolutionRefreshRate1360x768P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1360x768P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1360x768P60;
             if(this.VESAResolutionRefreshRate1366x768P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1366x768P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1366x768P30;
             if(this.VESAResolutionRefreshRate1366x768P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1366x768P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1366x768P60;
             if(this.VESAResolutionRefreshRate1280x1024P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x1024P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x1024P30;
             if(this.VESAResolutionRefreshRate1280x1024P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1280x1024P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1280x1024P60;
             if(this.VESAResolutionRefreshRate1400x1050P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1400x1050P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1400x1050P30;
             if(this.VESAResolutionRefreshRate1400x1050P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1400x1050P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1400x1050P60;
             if(this.VESAResolutionRefreshRate1440x900P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1440x900P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1440x900P30;
             if(this.VESAResolutionRefreshRate1440x900P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1440x900P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1440x900P60;
             if(this.VESAResolutionRefreshRate1600x900P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1600x900P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1600x900P30;
             if(this.VESAResolutionRefreshRate1600x900P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1600x900P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1600x900P60;
             if(this.VESAResolutionRefreshRate1600x1200P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1600x1200P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1600x1200P30;
             if(this.VESAResolutionRefreshRate1600x1200P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1600x1200P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1600x1200P60;
             if(this.VESAResolutionRefreshRate1680x1024P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1680x1024P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1680x1024P30;
             if(this.VESAResolutionRefreshRate1680x1024P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1680x1024P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1680x1024P60;
             if(this.VESAResolutionRefreshRate1680x1050P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1680x1050P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1680x1050P30;
             if(this.VESAResolutionRefreshRate1680x1050P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1680x1050P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1680x1050P60;
             if(this.VESAResolutionRefreshRate1920x1200P30==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1920x1200P30;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1920x1200P30;
             if(this.VESAResolutionRefreshRate1920x1200P60==tv)
-                bitMaps |= (uint)(uint)VESABitMaps.VESAResolutionRefreshRate1920x1200P60;
+                bitMaps |= (uint)VESABitMaps.VESAResolutionRefreshRate1920x1200P60;
 
             tmpMessage[index]=GetByteOf(bitMaps,0);
             index++;
@@ -575,29 +575,29 @@ namespace Pritebex.DCWiFiDisplay
 
             bitMaps=0;
             if(this.HHResolutionRefreshRate800x480P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate800x480P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate800x480P30;
             if(this.HHResolutionRefreshRate800x480P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate800x480P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate800x480P60;
             if(this.HHResolutionRefreshRate854x480P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate854x480P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate854x480P30;
             if(this.HHResolutionRefreshRate854x480P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate854x480P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate854x480P60;
             if(this.HHResolutionRefreshRate864x480P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate864x480P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate864x480P30;
             if(this.HHResolutionRefreshRate864x480P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate864x480P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate864x480P60;
             if(this.HHResolutionRefreshRate640x360P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate640x360P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate640x360P30;
             if(this.HHResolutionRefreshRate640x360P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate640x360P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate640x360P60;
             if(this.HHResolutionRefreshRate960x540P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate960x540P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate960x540P30;
             if(this.HHResolutionRefreshRate960x540P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate960x540P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate960x540P60;
             if(this.HHResolutionRefreshRate848x480P30==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate848x480P30;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate848x480P30;
             if(this.HHResolutionRefreshRate848x480P60==tv)
-                bitMaps |= (uint)(uint)HHBitMaps.HHResolutionRefreshRate848x480P60;
+                bitMaps |= (uint)HHBitMaps.HHResolutionRefreshRate848x480P60;
 
              tmpMessage[index]=GetByteOf(bitMaps,0);
             index++;
@@ -672,16 +672,16 @@ namespace Pritebex.DCWiFiDisplay
 
             // The ratio is moved up to bits 10 to 12 and then masked. 9 << 10 = 0x2400, and 0x2400
             // & 0x1C00 = 0x0400, so the parser reads back 1.
-            ushort rat = (ushort)((ushort)(ushort)sliceEncodingParRatioOfMaxMinSliceSize << 10);
+            ushort rat = (ushort)((ushort)sliceEncodingParRatioOfMaxMinSliceSize << 10);
             // The count is masked to 10 bits so it cannot spill into the ratio bits.
             tmpVal |= (ushort)((ushort)sliceEncodingParAllowedNumberSlicesPerPictureMinus1 & (ushort)SliceEncodingBitMaps.MaxSlicesPerPicture);
             tmpVal |= (ushort)((ushort)rat & (ushort)SliceEncodingBitMaps.RatioMaxMin);
 
-            tmpMessage[index]=GetByteOf((ushort)tmpVal,0);
+            tmpMessage[index]=GetByteOf(tmpVal,0);
             index++;
 
               
-               tmpMessage[index]=GetByteOf((ushort)tmpVal,1);
+               tmpMessage[index]=GetByteOf(tmpVal,1);
             index++;
 
             

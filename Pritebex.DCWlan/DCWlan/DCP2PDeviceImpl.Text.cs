@@ -8,7 +8,7 @@ namespace Pritebex.DCWlan
 		/// <summary>
 		/// The library hands names over as UTF-8 octets, ended by a NUL or by the array.
 		/// </summary>
-		static string UTF8OctecsToString(byte[] octets)
+		static string UTF8OctetsToString(byte[] octets)
 		{
 			int len = Array.IndexOf(octets, (byte)0);
 			if(len < 0)

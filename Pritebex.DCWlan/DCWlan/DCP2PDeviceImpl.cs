@@ -26,7 +26,7 @@ namespace Pritebex.DCWlan
 			
 		protected string _name; // from description
 		protected DCDeviceType _type; // from description
-		protected Boolean _go;		// we are the GO of the group
+		protected Boolean _go;		// the peer is the GO of its group
 		protected Int32 _configMethod;	// capablities
 
 		protected string _ssid; // ssid of network
@@ -51,7 +51,6 @@ namespace Pritebex.DCWlan
 			// When p2p_dev_addr is missing or badly formed, the parse exception is swallowed and
 			// the address is PhysicalAddress.None, so Equals and GetHashCode still work.
 			string s = null;
-			Exception e = null;
             s = Utils.SubStringNameValuePair(description, "p2p_dev_addr", '=');
 
 			try
@@ -60,10 +59,8 @@ namespace Pritebex.DCWlan
 				// as 02-00-00-00-00-01.
 				_p2pDevAddr = PhysicalAddress.Parse(s.ToUpper().Replace(':', '-'));
 			}
-			catch (Exception ex)
+			catch (Exception)
 			{
-				e = ex;
-			    _ = e.Message;
 				_p2pDevAddr = PhysicalAddress.None;
 			}
             _name = Utils.SubStringNameValuePair(description, "name", '=');
@@ -89,10 +86,10 @@ namespace Pritebex.DCWlan
         /// <summary>
         /// Constructor
         /// </summary>
-        /// <param name="a"></param>
-		public DCP2PDeviceImpl(PhysicalAddress a)
+        /// <param name="address"></param>
+		public DCP2PDeviceImpl(PhysicalAddress address)
 		{
-			_p2pDevAddr = a;
+			_p2pDevAddr = address;
             
 			_name = "";
 
@@ -122,7 +119,7 @@ namespace Pritebex.DCWlan
 			_p2pDevAddr = new PhysicalAddress(d.p2p_device_addr);
 			// assume the name is in UTF8 so convert to UTF-16
 			// this is the friendly name
-			_name = UTF8OctecsToString(d.device_name);
+			_name = UTF8OctetsToString(d.device_name);
 
 			_p2pOwner = new PhysicalAddress(d.member_in_go_dev);
 			_networkOwner = new PhysicalAddress(d.member_in_go_iface);
@@ -149,10 +146,10 @@ namespace Pritebex.DCWlan
 			_upnpServices = new ObservableCollection<string>();
 			r_upnpServices = new ReadOnlyObservableCollection<string>(_upnpServices);
 
-			_model = UTF8OctecsToString(d.model_name);
-			_manufacturer = UTF8OctecsToString(d.manufacturer);
-			_modelNum = UTF8OctecsToString(d.model_number);
-			_serialNum = UTF8OctecsToString(d.serial_number);
+			_model = UTF8OctetsToString(d.model_name);
+			_manufacturer = UTF8OctetsToString(d.manufacturer);
+			_modelNum = UTF8OctetsToString(d.model_number);
+			_serialNum = UTF8OctetsToString(d.serial_number);
 
 			// An empty IE array is stored as null, so the DCWFDInfo property returns null instead
 			// of an empty parse.
@@ -251,8 +248,7 @@ namespace Pritebex.DCWlan
 		{
 			get
 			{
-                string ret = _name;
-				return ret;
+				return _name;
 			}
 		}
 
@@ -410,8 +406,7 @@ namespace Pritebex.DCWlan
 		public override int GetHashCode()
 		{
 			// A null device address throws here; a failed parse leaves PhysicalAddress.None instead.
-			int ret = _p2pDevAddr.GetHashCode();
-			return ret;
+			return _p2pDevAddr.GetHashCode();
 		}
 		
 		
@@ -467,8 +462,7 @@ namespace Pritebex.DCWlan
 			{
 				if(null != _displayIEs)
 				{
-					Pritebex.DCWiFiDisplay.DCWFDInfoElements ret = new Pritebex.DCWiFiDisplay.DCWFDInfoElements(_displayIEs);
-					return ret;
+					return new Pritebex.DCWiFiDisplay.DCWFDInfoElements(_displayIEs);
 				}
 				else
 					return null;
