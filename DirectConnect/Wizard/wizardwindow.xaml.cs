@@ -40,7 +40,7 @@ namespace DirectConnect.Wizard
         /// <summary>
         /// Defaults to true, so Escape closes the wizard unless a page or caller turns this off.
         /// </summary>
-        public static readonly DependencyProperty MyPropertyProperty =
+        public static readonly DependencyProperty CanEscapeProperty =
            DependencyProperty.Register(
            "CanEscape",   // Name
             typeof(Boolean),  // Type
@@ -49,8 +49,8 @@ namespace DirectConnect.Wizard
 
         public bool CanEscape
         {
-            get { return (Boolean)GetValue(MyPropertyProperty); }
-            set { SetValue(MyPropertyProperty, value); }
+            get { return (Boolean)GetValue(CanEscapeProperty); }
+            set { SetValue(CanEscapeProperty, value); }
         }
 
         public WizardWindow()

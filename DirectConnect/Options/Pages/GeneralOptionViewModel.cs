@@ -17,7 +17,7 @@ namespace DirectConnect.Options.Pages
         /// <summary>
         /// Channel 0 is listed alongside 1, 6 and 11, matching the option default of 0.
         /// </summary>
-        int[] _socailChannels = new int[] { 0, 1, 6, 11 };
+        int[] _socialChannels = new int[] { 0, 1, 6, 11 };
         int[] _supportChannels = new int[]
         {
             0, 1, 2, 3, 4,
@@ -77,11 +77,11 @@ namespace DirectConnect.Options.Pages
             }
         }
 
-        public int[] SocailChannels
+        public int[] SocialChannels
         {
             get
             {
-                return _socailChannels;
+                return _socialChannels;
             }
         }
 
