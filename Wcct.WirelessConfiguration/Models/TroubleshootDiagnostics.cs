@@ -13,7 +13,7 @@ namespace Wcct.WirelessConfiguration.Models
 
             public string DriverVersion { get; set; } 
 
-            string _driverData;
+            string _driverDate;
             /// <summary>
             /// Expects year-month-day separated by '-' and stores it re-formatted as the current
             /// culture's short date. Null or empty input is ignored. Fewer than three parts,
@@ -25,25 +25,24 @@ namespace Wcct.WirelessConfiguration.Models
                 get
                 {
 
-                    return _driverData;
+                    return _driverDate;
                 }
                 set
                 {
-                    string value1 = value;
-                    if (value1 != null && value1.Length > 0)
+                    if (value != null && value.Length > 0)
                     {
                         try
                         {
-                            string[] sArray = value1.Split(new Char[] { '-' });
-                            int year = Convert.ToInt32(sArray[0]);
-                            int mon = Convert.ToInt32(sArray[1]);
-                            int day = Convert.ToInt32(sArray[2]);
+                            string[] dateParts = value.Split(new Char[] { '-' });
+                            int year = Convert.ToInt32(dateParts[0]);
+                            int mon = Convert.ToInt32(dateParts[1]);
+                            int day = Convert.ToInt32(dateParts[2]);
                             DateTime dt = new DateTime(year, mon, day);
-                            _driverData = dt.ToShortDateString();
+                            _driverDate = dt.ToShortDateString();
                         }
                         catch (Exception exception)
                         {
-                            Logging.Info("troubleshooting DriverDate exception=" + exception.Message + ",vlaue=" + value1);
+                            Logging.Info("troubleshooting DriverDate exception=" + exception.Message + ",vlaue=" + value);
                         }
                     }
                 }

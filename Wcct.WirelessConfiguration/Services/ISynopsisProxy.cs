@@ -32,7 +32,7 @@ namespace Wcct.WirelessConfiguration.Services
         void UpdateWifiConnectionStatus();
 
         void RadioAction();
-        void GetDiableStatus();
+        void GetDisableStatus();
         void GetRadioStatus();
     }
 }

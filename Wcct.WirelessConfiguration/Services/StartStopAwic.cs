@@ -132,7 +132,7 @@ namespace Wcct.WirelessConfiguration.Services
         /// <param name="path">awic absolute path</param>
         /// <param name="image">awic image name</param>
         /// <returns></returns>
-        private bool checkProcessExit(string path, string image)
+        private bool IsProcessRunning(string path, string image)
         {
             bool ret = false;
             Process[] array=null;
@@ -154,7 +154,7 @@ namespace Wcct.WirelessConfiguration.Services
             }
             catch (Exception e)
             {
-                Logging.Info("checkProcessExit"+image+","+path+",exception=" + e.Message);
+                Logging.Info("IsProcessRunning"+image+","+path+",exception=" + e.Message);
             
             }
             finally
@@ -177,19 +177,19 @@ namespace Wcct.WirelessConfiguration.Services
         /// <param name="imageName">awic image name</param>
         private void ValidateMutexAndStart(string guid, string imagePath, string imageName)
         {
-            bool exists = checkProcessExit(imagePath, imageName);
+            bool exists = IsProcessRunning(imagePath, imageName);
             if (exists)
             {
-                Logging.Info("wcct checkProcessExit==true," + imageName + " path=" + imagePath);
+                Logging.Info("wcct IsProcessRunning==true," + imageName + " path=" + imagePath);
                 return;
             
             }
             else
-                Logging.Info("wcct checkProcessExit!=true," + imageName + " path=" + imagePath);
+                Logging.Info("wcct IsProcessRunning!=true," + imageName + " path=" + imagePath);
 
            try
            {
-               using (var test = Mutex.OpenExisting(guid))
+               using (var mutex = Mutex.OpenExisting(guid))
                {
                    Logging.Info("wcct start" + imagePath + " Mutex is exist, guid= " + guid);
                }              

@@ -285,7 +285,7 @@ namespace Wcct.WirelessConfiguration.Services
             {
                 GetRadioStatus();
                 UpdateWifiConnectionStatus();
-                GetDiableStatus();
+                GetDisableStatus();
                 this.SynopsisInfo.IsBackAppOn = true;
                 CheckRadioActionPermisson();
             }
@@ -393,7 +393,7 @@ namespace Wcct.WirelessConfiguration.Services
             System.Threading.ThreadPool.QueueUserWorkItem(UpdateRadioDelay);            
         }
 
-        public void GetDiableStatus()
+        public void GetDisableStatus()
         {
             var command = new GetDisableStatusCommand();
             command.Source = IPC_PROXY;
@@ -508,14 +508,14 @@ namespace Wcct.WirelessConfiguration.Services
             var status = statusEvent.Parameter;
             SynopsisInfo.HasUpdateStatus = true;
             //bug10200 bug 10291 radio on, set by getradioevnt not current event
-            if ((SynopsisInfo.ConnectionState != ConnectionState.RadioOff) || (status.ConnectType == 4))
+            if ((SynopsisInfo.ConnectionState != ConnectionState.RadioOff) || (status.ConnectType == (int)ConnectionState.RadioOn))
             {
                 SynopsisInfo.ConnectionState = (ConnectionState)status.ConnectType;
                 SynopsisInfo.CurrentStatus = status.ConnectString;
             }
             // Connection type 3 triggers a fresh info fetch with IP retries; any other type clears
             // address, SSID and signal.
-            if (status.ConnectType == 3)
+            if (status.ConnectType == (int)ConnectionState.Connected)
             {
                 UpdateWifiConnectionStatus();
             }

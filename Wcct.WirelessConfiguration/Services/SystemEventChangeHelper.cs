@@ -90,7 +90,7 @@ namespace Wcct.WirelessConfiguration.Services
         [SuppressMessage("Microsoft.Reliability", "CA2001:AvoidCallingProblematicMethods", MessageId = "System.Runtime.InteropServices.SafeHandle.DangerousGetHandle", Justification = "This assert allows us to call the HandleRef constructor without getting a security warning.")]
         private static IntPtr CreateBroadcastWindow()
         {
-            IntPtr modhWnd = UnsafeNativeMethods.GetModuleHandle(null);
+            IntPtr hInstance = UnsafeNativeMethods.GetModuleHandle(null);
 
                 if (UnsafeNativeMethods.RegisterClass(SystemEventChangeHelper.WndClass) == 0)
                 {
@@ -99,7 +99,7 @@ namespace Wcct.WirelessConfiguration.Services
                     Logging.Info("PowerModeChangeHelper RegisterClass fail");
                     return IntPtr.Zero;
                 }
-                return UnsafeNativeMethods.CreateWindowEx(0, WndClass.lpszClassName, WndClass.lpszClassName, -2147483648, 0, 0, 0, 0, new System.Runtime.InteropServices.HandleRef(null, IntPtr.Zero), new System.Runtime.InteropServices.HandleRef(null, IntPtr.Zero), new System.Runtime.InteropServices.HandleRef(null, modhWnd), null);
+                return UnsafeNativeMethods.CreateWindowEx(0, WndClass.lpszClassName, WndClass.lpszClassName, -2147483648, 0, 0, 0, 0, new System.Runtime.InteropServices.HandleRef(null, IntPtr.Zero), new System.Runtime.InteropServices.HandleRef(null, IntPtr.Zero), new System.Runtime.InteropServices.HandleRef(null, hInstance), null);
                
            
        }
@@ -191,7 +191,7 @@ namespace Wcct.WirelessConfiguration.Services
 
         private static void RaiseEvent(object key, object[] args)
         {
-            SystemEventInvokeInfo[] a = null;
+            SystemEventInvokeInfo[] invokeItems = null;
             List<SystemEventInvokeInfo> invocationList;//引用类型
 
             lock (eventLockObject)
@@ -202,19 +202,19 @@ namespace Wcct.WirelessConfiguration.Services
 
                     if (invocationList != null)
                     {
-                        a = invocationList.ToArray();
+                        invokeItems = invocationList.ToArray();
                     }
                 }
             }
 
-            if (a != null)
+            if (invokeItems != null)
             {
-                for (int i = 0; i < a.Length; i++)
+                for (int i = 0; i < invokeItems.Length; i++)
                 {
                     try
                     {
-                        a[i].Invoke(args);
-                        a[i] = null;
+                        invokeItems[i].Invoke(args);
+                        invokeItems[i] = null;
                     }
                     catch (Exception e)
                     {
@@ -229,9 +229,9 @@ namespace Wcct.WirelessConfiguration.Services
                     //
                     invocationList = null;
 
-                    for (int i = 0; i < a.Length; i++)
+                    for (int i = 0; i < invokeItems.Length; i++)
                     {
-                        SystemEventInvokeInfo info = a[i];
+                        SystemEventInvokeInfo info = invokeItems[i];
                         if (info != null)
                         {
                             // Verify that the handlers table hasn't been modifed.
@@ -251,8 +251,7 @@ namespace Wcct.WirelessConfiguration.Services
         }
         private static IntPtr WindowProc(IntPtr hWnd, int msg, IntPtr wParam, IntPtr lParam)
         {
-            int num3 = msg;
-            if (num3 != 536) // WM_POWERBROADCAST
+            if (msg != 536) // WM_POWERBROADCAST
             {
 
                 return UnsafeNativeMethods.DefWindowProc(hWnd, msg, wParam, lParam);
@@ -268,7 +267,7 @@ namespace Wcct.WirelessConfiguration.Services
             {
                  if (staticwndclass == null)
                 {
-                    IntPtr modhWnd = UnsafeNativeMethods.GetModuleHandle(null);
+                    IntPtr hInstance = UnsafeNativeMethods.GetModuleHandle(null);
 
                     SystemEventChangeHelper.className = string.Format(CultureInfo.InvariantCulture, ".NET-BroadcastEventChangeWindow.{0}.{1}", new object[] { "CombineTools", Convert.ToString(AppDomain.CurrentDomain.GetHashCode(), 16) });
                     SystemEventChangeHelper.staticwndclass = new NativeMethods.WNDCLASS();
@@ -277,7 +276,7 @@ namespace Wcct.WirelessConfiguration.Services
                     SystemEventChangeHelper.windowProc = new NativeMethods.WndProc(WindowProc);
                     SystemEventChangeHelper.staticwndclass.lpszClassName = SystemEventChangeHelper.className;
                     SystemEventChangeHelper.staticwndclass.lpfnWndProc = SystemEventChangeHelper.windowProc;
-                    SystemEventChangeHelper.staticwndclass.hInstance = modhWnd;
+                    SystemEventChangeHelper.staticwndclass.hInstance = hInstance;
                 }
 
                 return SystemEventChangeHelper.staticwndclass;

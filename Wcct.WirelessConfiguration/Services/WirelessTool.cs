@@ -96,17 +96,17 @@ namespace Wcct.WirelessConfiguration.Services
                 {
                     string[] mySubKeyNames = regKey.GetSubKeyNames();
                     // Finds the class subkey whose NetCfgInstanceId equals the interface Id.
-                    string needSubKey = mySubKeyNames.FirstOrDefault(x => string.Compare(GetRegisterAdatper(x, "NetCfgInstanceId"), intf.Id) == 0);
-                    if (needSubKey != null)
+                    string adapterSubKey = mySubKeyNames.FirstOrDefault(x => string.Compare(GetAdapterRegistryValue(x, "NetCfgInstanceId"), intf.Id) == 0);
+                    if (adapterSubKey != null)
                     {
-                        string devicePath = GetRegisterAdatper(needSubKey, "InfSection");
-                        int first = devicePath.LastIndexOf('_');
-                        int last = devicePath.LastIndexOf('.');
+                        string infSection = GetAdapterRegistryValue(adapterSubKey, "InfSection");
+                        int first = infSection.LastIndexOf('_');
+                        int last = infSection.LastIndexOf('.');
                         if (first >= 0 && last > first)
                         {
                             // Takes the text between the last underscore and the last dot of
                             // InfSection, prefixed with "AR"; e.g. "X_9285.ndi" gives "AR9285".
-                            boardName = "AR" + devicePath.Substring(first + 1, last - first - 1);
+                            boardName = "AR" + infSection.Substring(first + 1, last - first - 1);
                         }
                     }
                 }
@@ -137,9 +137,9 @@ namespace Wcct.WirelessConfiguration.Services
                     foreach (string strSubKeyName in mySubKeyNames)
                     {
                         // Only four-character subkey names count as adapter instance keys.
-                        if (strSubKeyName.Length == 4 && GetRegisterAdatper(strSubKeyName, "NetCfgInstanceId") == nt.Id)
+                        if (strSubKeyName.Length == 4 && GetAdapterRegistryValue(strSubKeyName, "NetCfgInstanceId") == nt.Id)
                         {
-                            string deviceId = GetRegisterAdatper(strSubKeyName, "MatchingDeviceId");
+                            string deviceId = GetAdapterRegistryValue(strSubKeyName, "MatchingDeviceId");
                             if (deviceId.Length >= 12)
                             {
                                 if (deviceId.ToLower().Contains(pciVenPritebex) || deviceId.ToLower().Contains(usbVidPritebex))
@@ -163,7 +163,7 @@ namespace Wcct.WirelessConfiguration.Services
         /// Reads one value from a class subkey; a missing value or any failure gives empty, never
         /// null.
         /// </summary>
-        private static string GetRegisterAdatper(string index, string valueName)
+        private static string GetAdapterRegistryValue(string index, string valueName)
         {
             string tmp = null;
 

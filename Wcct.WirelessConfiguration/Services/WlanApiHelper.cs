@@ -14,7 +14,7 @@ namespace Wcct.WirelessConfiguration.Services
     {
         [DllImport("wlanapi.dll")]
         private static extern int WlanOpenHandle(
-            Int32 dwMaxClient,
+            Int32 dwClientVersion,
             IntPtr pReserved,
             ref Int32 pdwNegotiatedVersion,
             ref IntPtr phClientHandle
@@ -88,10 +88,9 @@ namespace Wcct.WirelessConfiguration.Services
         public static bool? CheckRadioWriteAccess()
         {
             //only check interface
-            int? num = GetSpecialSecuritySettings(WlanApiHelper.WLAN_SECURABLE_OBJECT.wlan_secure_interface_properties);
-            if (num == null) return null;
-            int? num2 = num;
-            return (num2.GetValueOrDefault() == 458787) && (num2 != null);
+            int? grantedAccess = GetSpecialSecuritySettings(WlanApiHelper.WLAN_SECURABLE_OBJECT.wlan_secure_interface_properties);
+            if (grantedAccess == null) return null;
+            return grantedAccess == (int)GrantedAccess.WLAN_WRITE_ACCESS;
         }
 
         /// <summary>
@@ -102,16 +101,16 @@ namespace Wcct.WirelessConfiguration.Services
         public static int? GetSpecialSecuritySettings(WLAN_SECURABLE_OBJECT SecurableObject)
         {
             IntPtr wlan_handle = IntPtr.Zero;
-            int status = 0;
+            int grantedAccess = 0;
             WLAN_OPCODE_VALUE_TYPE opcode = WLAN_OPCODE_VALUE_TYPE.wlan_opcode_value_type_invalid;
            
             try
             {
-                int num2 = 2;
+                int dwClientVersion = 2;
                 int pdwNegotiatedVersion = 0;
                
                 
-                int result = WlanApiHelper.WlanOpenHandle(num2, IntPtr.Zero, ref pdwNegotiatedVersion, ref wlan_handle);
+                int result = WlanApiHelper.WlanOpenHandle(dwClientVersion, IntPtr.Zero, ref pdwNegotiatedVersion, ref wlan_handle);
                 if (result != 0 || wlan_handle == IntPtr.Zero)
                 {
 
@@ -119,14 +118,14 @@ namespace Wcct.WirelessConfiguration.Services
                 }
 
 
-                IntPtr ptr1 = IntPtr.Zero;
+                IntPtr pstrCurrentSDDL = IntPtr.Zero;
                 
                 int retVal = WlanApiHelper.WlanGetSecuritySettings(wlan_handle, SecurableObject,
-                ref opcode, ref ptr1,
-              ref status);
+                ref opcode, ref pstrCurrentSDDL,
+              ref grantedAccess);
            
-                if (ptr1 != IntPtr.Zero)
-                    WlanApiHelper.WlanFreeMemory(ptr1); 
+                if (pstrCurrentSDDL != IntPtr.Zero)
+                    WlanApiHelper.WlanFreeMemory(pstrCurrentSDDL); 
 
                 if (retVal != 0)
                 {
@@ -143,7 +142,7 @@ namespace Wcct.WirelessConfiguration.Services
                 if (wlan_handle != IntPtr.Zero)
                  WlanApiHelper.WlanCloseHandle(wlan_handle, IntPtr.Zero);
             }
-            return status;
+            return grantedAccess;
         }
     }
 }

@@ -140,18 +140,14 @@ namespace Wcct.WirelessConfiguration.Views
 
         public int ProgressBarValue
         {
-            get { return (int)GetValue(ProgressBarValuetProperty); }
-            set { SetValue(ProgressBarValuetProperty, value); }
+            get { return (int)GetValue(ProgressBarValueProperty); }
+            set { SetValue(ProgressBarValueProperty, value); }
         }
 
         public static readonly DependencyProperty ValueTxtProperty =
             DependencyProperty.Register("ValueTxt", typeof(string), typeof(WCTroubleshootItem), new PropertyMetadata());
 
-        /// <summary>
-        /// Registered under "ProgressBarValue", which is the name the markup binds to, whatever the
-        /// field is called.
-        /// </summary>
-        public static readonly DependencyProperty ProgressBarValuetProperty =
+        public static readonly DependencyProperty ProgressBarValueProperty =
             DependencyProperty.Register("ProgressBarValue", typeof(int), typeof(WCTroubleshootItem), new PropertyMetadata());
 
         /// <summary>

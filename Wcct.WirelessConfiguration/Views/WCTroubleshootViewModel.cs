@@ -418,8 +418,8 @@ namespace Wcct.WirelessConfiguration.Views
         /// </summary>
         private void AdapterList_CollectionChanged(object sender, NotifyCollectionChangedEventArgs e)
         {
-            string profileName = this.SelectAdapter != null ? this.SelectAdapter : null;
-            SelectAdapter = AdapterListData.FirstOrDefault(p => p == profileName);
+            string selectedAdapter = this.SelectAdapter;
+            SelectAdapter = AdapterListData.FirstOrDefault(p => p == selectedAdapter);
 
             if (SelectAdapter == null)
             {
@@ -451,14 +451,14 @@ namespace Wcct.WirelessConfiguration.Views
             {
                 // A copy is returned so the binding gets a new instance on each notification;
                 // edits to the copy never reach the proxy.
-                ObservableCollection<Troubleshooting> dataM = new ObservableCollection<Troubleshooting>();
+                ObservableCollection<Troubleshooting> dataCopy = new ObservableCollection<Troubleshooting>();
 
                 for (int i = 0; i < this._configProxy.TroubleshootData.TroubleshootingData.Count; i++)
                 {
-                    dataM.Add(this._configProxy.TroubleshootData.TroubleshootingData[i]);
+                    dataCopy.Add(this._configProxy.TroubleshootData.TroubleshootingData[i]);
                 }
 
-                return dataM;
+                return dataCopy;
             }
         }
 
