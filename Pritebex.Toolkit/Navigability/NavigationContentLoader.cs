@@ -155,7 +155,7 @@ namespace Pritebex.Toolkit.Navigability
             {
                 // When a view fails to load, viewLoaded receives null after the error is traced,
                 // so callers must handle a null view.
-                Tracing.Error("NavigationContentLoader.LoadViewsFromTag: Unable to load view: {0}, Error: {1}", factory.Metadata, ex);
+                Tracing.Error("NavigationContentLoader.LoadView: Unable to load view: {0}, Error: {1}", factory.Metadata, ex);
             }
             viewLoaded(view);
         }
